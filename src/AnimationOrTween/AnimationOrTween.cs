@@ -1,0 +1,46 @@
+namespace AnimationOrTween
+{
+    public enum Trigger
+    {
+        OnClick = 0,
+        OnHover = 1,
+        OnPress = 2,
+        OnHoverTrue = 3,
+        OnHoverFalse = 4,
+        OnPressTrue = 5,
+        OnPressFalse = 6,
+        OnActivate = 7,
+        OnActivateTrue = 8,
+        OnActivateFalse = 9,
+        OnDoubleClick = 10,
+        OnSelect = 11,
+        OnSelectTrue = 12,
+        OnSelectFalse = 13
+    }
+
+    /// <summary>
+    /// Signed values: -1 and 1 are opposite directions, and 0 is toggle.
+    /// </summary>
+    public enum Direction
+    {
+        Reverse = -1,
+        Toggle = 0,
+        Forward = 1
+    }
+
+    public enum EnableCondition
+    {
+        DoNothing = 0,
+        EnableThenPlay = 1
+    }
+
+    /// <summary>
+    /// Mirrors Direction's -1, 0 and 1: disable after reverse, never, or after forward.
+    /// </summary>
+    public enum DisableCondition
+    {
+        DisableAfterReverse = -1,
+        DoNotDisable = 0,
+        DisableAfterForward = 1
+    }
+}

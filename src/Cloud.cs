@@ -1,0 +1,11 @@
+using UnityEngine;
+
+public class Cloud : MonoBehaviour 
+{
+	/// <summary>
+	/// Empty per-frame callback with no behaviour.
+	/// </summary>
+	void Update () 
+	{
+	}
+}
