@@ -222,7 +222,7 @@ public class GameControl : MonoBehaviour
 		}
 		
 		
-		SaveController.instance.Save(true);
+		SaveController.instance.Save(sendToServer);
 	}
 	
 	public void Load()

@@ -83,7 +83,7 @@ public class QuestionsManager : MonoBehaviour
 
 		// Guarded so that no division by zero happens before any question has been answered.
 		if (GameControl.control.TotalQuestionsAnswered > 0) {
-			this.difficultyBar = (GameControl.control.TotalQuestionsAnswered - GameControl.control.TotalCorrectQuestionsAnswered) / GameControl.control.TotalQuestionsAnswered;
+			this.difficultyBar = (float)(GameControl.control.TotalQuestionsAnswered - GameControl.control.TotalCorrectQuestionsAnswered) / GameControl.control.TotalQuestionsAnswered;
 		} else {
 			// With no history the bar is 1, so only questions with a ratio of at least 1 (or no
 			// ratio) pass until the fail-safe gives way.
@@ -200,7 +200,7 @@ public class QuestionsManager : MonoBehaviour
 
 					if (!addedQuestionsIDs.Contains (questionID)) { // is the question not already asked?
 
-						float ratio = currentQuestions [randomIndex] ["ratio"] != null ? currentQuestions [randomIndex] ["ratio"].AsFloat : 1f;
+						float ratio = currentJSONQuestionsPool [randomIndex] ["ratio"] != null ? currentJSONQuestionsPool [randomIndex] ["ratio"].AsFloat : 1f;
 
 						// A ratio of -1 counts as 1, the same as a missing ratio.
 						ratio = ratio == -1f ? 1f : ratio;
@@ -468,9 +468,9 @@ public class QuestionsManager : MonoBehaviour
 		case QUESTION_TYPE.MULTIPLE_CHOICE:
 			Debug.Log ("correct answer is " + (string)question.Answers [0]);
 
-			// The multiple-choice label is the formatted number followed by a space and the unit,
+			// The multiple-choice label is the formatted number followed directly by the unit,
 			// so the expected string is built the same way.
-			string unit = question.Unit != null ? " " + question.Unit : string.Empty;
+			string unit = question.Unit != null ? question.Unit : string.Empty;
 
 
 
@@ -541,13 +541,13 @@ public class QuestionsManager : MonoBehaviour
 
 
 
-		if (!GameControl.control.Badges.ContainsKey (BADGE.HIGH_FIVE) && this.usedHelpForQuestion && answeredCorrectly) {
+		if (!GameControl.control.Badges.ContainsKey ((int)BADGE.HIGH_FIVE) && this.usedHelpForQuestion && answeredCorrectly) {
 			EventsManager.TriggerAchievementUnlocked (BADGE.HIGH_FIVE);
 		}
 
 
 		// expert badge
-		if (!GameControl.control.Badges.ContainsKey (BADGE.EXPERT)) {
+		if (!GameControl.control.Badges.ContainsKey ((int)BADGE.EXPERT)) {
 			object obj = MainController.Instance.badgesModel.getData ("correctQuestionsAnswered");
 
 			int correctAnswers = obj == null ? 0 : (int)obj;
@@ -562,7 +562,7 @@ public class QuestionsManager : MonoBehaviour
 		} else
 		// wise badge
 
-			if (!GameControl.control.Badges.ContainsKey (BADGE.WISE)) {
+			if (!GameControl.control.Badges.ContainsKey ((int)BADGE.WISE)) {
 				object obj = MainController.Instance.badgesModel.getData ("correctQuestionsAnswered");
 
 				int correctAnswers = obj == null ? 0 : (int)obj;
@@ -578,7 +578,7 @@ public class QuestionsManager : MonoBehaviour
 
 
 		// banker badge
-		if (!GameControl.control.Badges.ContainsKey (BADGE.BANKER)) {
+		if (!GameControl.control.Badges.ContainsKey ((int)BADGE.BANKER)) {
 			object obj = MainController.Instance.badgesModel.getData ("BRIRITORQuestionsAnswered");
 
 			int currentBRIRITORQuestionsAnswered = obj == null ? 0 : (int)obj;
@@ -707,17 +707,17 @@ public class QuestionsManager : MonoBehaviour
 		MainController.Instance.saveScore (playerScore, correctAnswers2send, wrongAnswers2send);
 
 		// LEARNER BADGE 
-		if (!GameControl.control.Badges.ContainsKey (BADGE.LEARNER) && GameControl.control.PlayerMiles >= 100) {
+		if (!GameControl.control.Badges.ContainsKey ((int)BADGE.LEARNER) && GameControl.control.PlayerMiles >= 100) {
 			EventsManager.TriggerAchievementUnlocked (BADGE.LEARNER);
 		}
 
 		// HALF WAY BADGE 
-		if (!GameControl.control.Badges.ContainsKey (BADGE.HALF_WAY) && GameControl.control.PlayerMiles >= 500) {
+		if (!GameControl.control.Badges.ContainsKey ((int)BADGE.HALF_WAY) && GameControl.control.PlayerMiles >= 500) {
 			EventsManager.TriggerAchievementUnlocked (BADGE.HALF_WAY);
 		}
 
 		// SAGE BADGE 
-		if (!GameControl.control.Badges.ContainsKey (BADGE.SAGE) && GameControl.control.PlayerMiles >= 3000) {
+		if (!GameControl.control.Badges.ContainsKey ((int)BADGE.SAGE) && GameControl.control.PlayerMiles >= 3000) {
 			EventsManager.TriggerAchievementUnlocked (BADGE.SAGE);
 		}
 
@@ -746,7 +746,7 @@ public class QuestionsManager : MonoBehaviour
 			Debug.Log ("adding accuracy value for " + destination.ToString () + " = " + stars);
 		}
 
-		if (!GameControl.control.Badges.ContainsKey (BADGE.AMBITIOUS) || !GameControl.control.Badges.ContainsKey (BADGE.OVERACHIEVER)) {
+		if (!GameControl.control.Badges.ContainsKey ((int)BADGE.AMBITIOUS) || !GameControl.control.Badges.ContainsKey ((int)BADGE.OVERACHIEVER)) {
 			int totalScore = 0;
 			// This assumes the DESTINATION values are 0 up to the length of DESTINATIONS_ARRAY
 			// minus 1.
@@ -764,20 +764,20 @@ public class QuestionsManager : MonoBehaviour
 
 			// AMBITIOUS requires an average of 2 stars per destination, and OVERACHIEVER an
 			// average of 3.
-			if (totalScore >= Destinations.DESTINATIONS_ARRAY.Length * 2 && !GameControl.control.Badges.ContainsKey (BADGE.AMBITIOUS)) {
+			if (totalScore >= Destinations.DESTINATIONS_ARRAY.Length * 2 && !GameControl.control.Badges.ContainsKey ((int)BADGE.AMBITIOUS)) {
 				EventsManager.TriggerAchievementUnlocked (BADGE.AMBITIOUS);
 			}
 
-			if (totalScore >= Destinations.DESTINATIONS_ARRAY.Length * 3 && !GameControl.control.Badges.ContainsKey (BADGE.OVERACHIEVER)) {
+			if (totalScore >= Destinations.DESTINATIONS_ARRAY.Length * 3 && !GameControl.control.Badges.ContainsKey ((int)BADGE.OVERACHIEVER)) {
 				EventsManager.TriggerAchievementUnlocked (BADGE.OVERACHIEVER);
 			}
 		}
 
-		if (!GameControl.control.Badges.ContainsKey (BADGE.PERFECTIONIST) && result == 100f) {
+		if (!GameControl.control.Badges.ContainsKey ((int)BADGE.PERFECTIONIST) && result == 100f) {
 			EventsManager.TriggerAchievementUnlocked (BADGE.PERFECTIONIST);
 		}
 
-		if (!GameControl.control.Badges.ContainsKey (BADGE.NO_HELP) && result == 100f && !this.usedHelp) {
+		if (!GameControl.control.Badges.ContainsKey ((int)BADGE.NO_HELP) && result == 100f && !this.usedHelp) {
 			EventsManager.TriggerAchievementUnlocked (BADGE.NO_HELP);
 		}
 			
