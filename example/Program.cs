@@ -39,8 +39,17 @@ public static class Program
 			line = line.Trim();
 			if (line == "quit")
 				break;
-			if (line.Length > 0)
-				Console.WriteLine(Command(line));
+			try
+			{
+				if (line.Length > 0)
+					Console.WriteLine(Command(line));
+			}
+			catch (Exception e)
+			{
+				// As in Unity, an exception in the game is reported and the game goes on.
+				Console.WriteLine("error: " + e.Message);
+				Debug.LogError(e);
+			}
 		}
 	}
 
@@ -176,6 +185,9 @@ public static class Program
 					lines.Add("[input] " + path + ": " + input.value);
 				if (sprite != null && sprite.spriteName.Length > 0)
 					lines.Add("[sprite] " + path + ": " + sprite.spriteName);
+				PieChartMeshController chart = t.GetComponent<PieChartMeshController>();
+				if (chart != null)
+					lines.Add("[chart] " + path + ": " + string.Join(" / ", chart.pieData.Select(d => d.Value)));
 				if (city != null && MainController.Instance.currentView == MainController.Instance.mapView)
 					lines.Add("[city] " + path + ": " + (t.GetComponent<Renderer>().material == null ? "-" : t.GetComponent<Renderer>().material.name) + ", stars " + string.Join(" ", new[] { city.star1, city.star2, city.star3 }.Select(s => s.material == null ? "-" : s.material.name)));
 			}

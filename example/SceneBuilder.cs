@@ -25,6 +25,8 @@ public static class SceneBuilder
 		{ "badgeDetailBackground", "badgeDetailContainer" }, { "badgeDetailIcon", "badgeDetailContainer" }, { "badgeDetailName", "badgeDetailContainer" }, { "badgeDetailDescription", "badgeDetailContainer" }, { "backToBadgesListMenu", "badgeDetailContainer" },
 		{ "tick", "tutorialContainer" }, { "tickButton", "tutorialContainer" }, { "okButton", "tutorialContainer" }, { "missionLabel", "missionContainer" },
 		{ "badgeNameLabel", "badgeUnlockContainer" }, { "badgeDescriptionLabel", "badgeUnlockContainer" }, { "badgeIcon", "badgeUnlockContainer" }, { "facebookButton", "badgeUnlockContainer" }, { "twitterButton", "badgeUnlockContainer" }, { "badgeNotificationCloseButton", "badgeUnlockContainer" },
+		{ "answer1", "scrollViewPanel" }, { "answer2", "scrollViewPanel" }, { "answer3", "scrollViewPanel" }, { "answer4", "scrollViewPanel" }, { "startButton", "scrollViewPanel" },
+		{ "answer1Label", "scrollViewPanel" }, { "answer2Label", "scrollViewPanel" }, { "answer3Label", "scrollViewPanel" }, { "answer4Label", "scrollViewPanel" },
 		{ "star1Sprite", "starsContainer" }, { "star2Sprite", "starsContainer" }, { "star3Sprite", "starsContainer" }, { "cityNameLabel", "starsContainer" }
 	};
 
@@ -59,7 +61,7 @@ public static class SceneBuilder
 		map.cityPrefab = Prefab("City", go =>
 		{
 			Fill(go.AddComponent<City>()).CITY_HEIGHT = 1f;
-			go.AddComponent<BoxCollider>().size = new Vector3(30, 80, 30);
+			go.AddComponent<BoxCollider>().size = new Vector3(6, 80, 6);
 		});
 
 		foreach (Type t in new[] { typeof(AudioManager), typeof(QuestionsManager), typeof(MapManager), typeof(HangarManager), typeof(PlaneController) })
@@ -178,6 +180,7 @@ public static class SceneBuilder
 		GameObject go = Child(dock, name);
 		go.AddComponent<MeshRenderer>().material = new Material { name = name };
 		go.AddComponent<BoxCollider>().size = new Vector3(3, 3, 6);
+		go.AddComponent<AudioSource>().clip = new AudioClip { name = name };
 		AircraftController a = go.AddComponent<AircraftController>();
 		a.FORWARD_SPEED = 80;
 		a.MINIMUM_FORWARD_SPEED = 50;

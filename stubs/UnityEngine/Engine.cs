@@ -40,9 +40,13 @@ namespace UnityEngine
 			public float resumeAt;
 		}
 
-		// Clears the whole scene, so that a test can build the game again.
+		// Destroys the whole scene at once, so that a test can build the game again.
 		public static void Reset()
 		{
+			foreach (GameObject go in sceneObjects.ToArray())
+			{
+				Forget(go);
+			}
 			sceneObjects.Clear();
 			destroyQueue.Clear();
 			invokes.Clear();

@@ -1,0 +1,119 @@
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+public class FlightTests
+{
+	[Fact]
+	public void AFlightCollectsCoinsLandsAndOpensTheCityQuiz()
+	{
+		using (Game game = new Game())
+		{
+			game.Do("click playButton");
+			game.Do("click flyButton");
+			game.Do("click goButton");
+			Assert.Equal(0f, Time.timeScale);
+			game.Do("click okButton");
+			Assert.True(Engine.RunUntil(() => game.Main.tripView.tripCoins > 0, 150));
+
+			game.Do("click pauseButton");
+			float distance = game.Main.airplaneController.distanceTraveled;
+			game.Run(2);
+			Assert.Equal(distance, game.Main.airplaneController.distanceTraveled);
+			game.Do("click resumeButton");
+			game.Run(2);
+			Assert.True(game.Main.airplaneController.distanceTraveled > distance);
+
+			Assert.True(Engine.RunUntil(() => game.Active("questionCounterLabel"), 900));
+			int coins = GameControl.control.PlayerCoins;
+			Assert.True(coins > 0);
+
+			game.Start();
+			Assert.Equal(DESTINATION.NEW_YORK, GameControl.control.CurrentCity);
+			Assert.Equal(coins, GameControl.control.PlayerCoins);
+		}
+	}
+
+	[Fact]
+	public void OnlyTheCoinsInSightHoldACoinObject()
+	{
+		using (Game game = new Game())
+		{
+			game.Do("click playButton");
+			game.Do("click flyButton");
+			game.Do("click goButton");
+			game.Do("click okButton");
+			for (int second = 0; second < 8; second++)
+			{
+				game.Run(1);
+				float position = game.Main.airplaneController.distanceTraveled;
+				CoinController[] shown = GameObject.Find("ObjectPools").GetComponentsInChildren<CoinController>();
+				Assert.NotEmpty(shown);
+				foreach (CoinController coin in shown.Where(c => c.linkedCoin != null))
+					Assert.InRange(coin.linkedCoin.positionOnTrip, position - 55, position + 500);
+			}
+		}
+	}
+
+	[Fact]
+	public void AbortingAFlightReturnsToTheMap()
+	{
+		using (Game game = new Game())
+		{
+			game.Do("click playButton");
+			game.Do("click flyButton");
+			game.Do("click goButton");
+			game.Do("click okButton");
+			game.Run(2);
+			game.Do("click pauseButton");
+			game.Do("click backButton");
+			Assert.False(game.Main.airplaneController.isFlying);
+			Assert.Contains("MapView/viewPanel/flyButton", game.Screen);
+			Assert.Equal(1f, Time.timeScale);
+		}
+	}
+}
+
+public class FreeAndExplorationFlightTests
+{
+	[Fact]
+	public void AFreeFlightLoopsAndKeepsTheBestCoins()
+	{
+		using (Game game = new Game())
+		{
+			game.Do("click playButton");
+			game.Do("tap MapFeaturedFreeFlight");
+			game.Do("tap MapFeaturedFreeFlight");
+			game.Do("click goButton");
+			game.Do("click okButton");
+			Assert.True(StateController.freeFlightMode);
+			game.Run(30);
+			Assert.True(game.Main.airplaneController.isFlying);
+			Assert.True(GameControl.control.FreeFlightCoinRecord > 0);
+			int best = GameControl.control.FreeFlightCoinRecord;
+
+			game.Do("click abortButton");
+			game.Start();
+			Assert.Equal(best, GameControl.control.FreeFlightCoinRecord);
+		}
+	}
+
+	[Fact]
+	public void AnExplorationFlightShowsItsMissionAndPaysOnArrival()
+	{
+		using (Game game = new Game())
+		{
+			game.Do("click playButton");
+			game.Do("tap MapFeaturedExplorationFlight");
+			game.Do("tap MapFeaturedExplorationFlight");
+			game.Do("click goButton");
+			game.Do("click okButton");
+			string city = game.Main.randomCity;
+			Assert.Contains("missionLabel: Mission: fly to " + city + " to win 50 coins", game.Screen);
+
+			game.Main.airplaneController.transform.position = Map.Instance.cities[city].transform.position + Vector3.up * 20;
+			game.Run(4);
+			Assert.Equal(50, GameControl.control.PlayerCoins);
+		}
+	}
+}

@@ -1,0 +1,102 @@
+using System.Collections.Generic;
+using System.Linq;
+using SimpleJSON;
+using UnityEngine;
+using Xunit;
+
+public class QuizTests
+{
+	[Fact]
+	public void AQuizEndsInASummaryWhoseMilesAndStarsAreKept()
+	{
+		using (Game game = new Game())
+		{
+			game.SkipToQuiz();
+			Assert.Contains("questionCounterLabel: 1/5", game.Screen);
+			game.AnswerQuiz(i => true);
+			string summary = game.Screen;
+			Assert.Contains("accuracyLabel: [FF0000]100%", summary);
+			Assert.Contains("milesRewardLabel: [000000]You earned [FF0000]+80 Miles", summary);
+			Assert.Contains("star3Sprite: Star_Rating", summary);
+			Assert.Contains("cityNameLabel: New York", summary);
+
+			game.Do("click backToMapButton");
+			Assert.Contains("[city] MapManager/newYorkMap: dotOnMaterial, stars starOnMaterial starOnMaterial starOnMaterial", game.Screen);
+			game.Start();
+			Assert.Equal(80, GameControl.control.PlayerMiles);
+			Assert.Equal("80", SaveController.instance.CampaignsMiles["0"]);
+		}
+	}
+
+	public static IEnumerable<object[]> Types()
+	{
+		foreach (QUESTION_TYPE type in System.Enum.GetValues(typeof(QUESTION_TYPE)))
+			foreach (bool right in new[] { true, false })
+				yield return new object[] { type, right };
+	}
+
+	[Theory]
+	[MemberData(nameof(Types))]
+	public void EachTypeOfQuestionTellsARightAnswerFromAWrongOne(QUESTION_TYPE type, bool right)
+	{
+		using (Game game = new Game())
+		{
+			game.SkipToQuiz();
+			game.Main.questionsManager.CancelInvoke();
+			JSONNode questions = Game.Catalogue("GLOBAL")["questions"];
+			int index = Enumerable.Range(0, questions.Count).First(i => questions[i]["types"][0].AsInt == (int)type);
+			game.Main.questionView.showNextButton();
+			game.Main.questionsManager.showQuestion(game.Main.questionsManager.createQuestion(questions, index));
+
+			Assert.Equal(type, game.Answer(right));
+			Assert.Equal(right, game.Active("questionCorrectSprite"));
+			Assert.Equal(!right, game.Active("questionWrongSprite"));
+		}
+	}
+
+	[Fact]
+	public void AHintCostsTheNextPriceOfTheRampUntilItsLast()
+	{
+		using (Game game = new Game())
+		{
+			game.SkipToQuiz();
+			GameControl.control.PlayerCoins = 100;
+			List<int> paid = new List<int>();
+			for (int i = 0; i < 4; i++)
+			{
+				game.Main.questionsManager.CancelInvoke();
+				game.Main.questionsManager.showQuestion(game.Main.questionsManager.createQuestion(Game.Catalogue("GLOBAL")["questions"], 0));
+				int before = GameControl.control.PlayerCoins;
+				Assert.Contains("A hint costs " + game.Main.questionsManager.CoinsForHelp + " coins", game.Screen);
+				game.Do("click questionHelpButton");
+				paid.Add(before - GameControl.control.PlayerCoins);
+			}
+			Assert.Equal(new List<int> { 10, 20, 30, 30 }, paid);
+			Assert.Contains("helpFeedbackLabel: Two wrong answers are gone.", game.Screen);
+		}
+	}
+
+	[Fact]
+	public void TheScoreGrowsWithTheSquareOfTheRightAnswersAndOnlyABetterAccuracyIsKept()
+	{
+		using (Game game = new Game())
+		{
+			game.SkipToQuiz();
+			game.AnswerQuiz(i => i < 3);
+			Assert.Equal(30, GameControl.control.PlayerMiles);
+			Assert.Equal(0.6f, (float)GameControl.control.CitiesStat["NEW_YORK"]);
+			Assert.Contains("star2Sprite: Star_Rating", game.Screen);
+			Assert.Contains("star3Sprite: Star_Rating_Grey", game.Screen);
+
+			game.Do("click backToMapButton");
+			game.Do("click backButton");
+			GameControl.control.PlayerCoins += 30;
+			game.Do("click playButton");
+			game.Do("click flyButton");
+			game.Do("click skipFlightButton");
+			game.AnswerQuiz(i => false);
+			Assert.Equal(31, GameControl.control.PlayerMiles);
+			Assert.Equal(0.6f, (float)GameControl.control.CitiesStat["NEW_YORK"]);
+		}
+	}
+}
