@@ -120,10 +120,7 @@ public class MainController : MonoBehaviour
 		if (SaveController.instance.newFileCreated)
 			codeView.show();
 		else
-			showStartMenu();
-
-		StartCoroutine(loadCampaigns(false));
-		StartCoroutine(checkCataloguesVersion());
+			showFirstMenu();
 	}
 
 	void Update()
@@ -161,6 +158,13 @@ public class MainController : MonoBehaviour
 	}
 
 	//menus
+
+	void showFirstMenu()
+	{
+		showStartMenu();
+		StartCoroutine(loadCampaigns(false));
+		StartCoroutine(checkCataloguesVersion());
+	}
 
 	void showStartMenu()
 	{
@@ -889,15 +893,14 @@ public class MainController : MonoBehaviour
 
 		bool accepted = www.error == null && www.text.Trim() == "1";
 		if (accepted)
-		{
 			GameControl.control.Code = code;
+		if (accepted || termsAccepted)
 			GameControl.control.Save(false);
-		}
 
 		if (termsAccepted)
 		{
 			codeView.hide();
-			showStartMenu();
+			showFirstMenu();
 		}
 		else if (accepted)
 		{

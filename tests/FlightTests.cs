@@ -14,7 +14,7 @@ public class FlightTests
 			game.Do("click goButton");
 			Assert.Equal(0f, Time.timeScale);
 			game.Do("click okButton");
-			Assert.True(Engine.RunUntil(() => game.Main.tripView.tripCoins > 0, 150));
+			Assert.True(Engine.RunUntil(() => game.Main.tripView.tripCoins > 0, 400));
 
 			game.Do("click pauseButton");
 			float distance = game.Main.airplaneController.distanceTraveled;

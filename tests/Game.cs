@@ -20,6 +20,7 @@ public sealed class Game : IDisposable
 {
 	static GameServer server;
 	static int port;
+	static int starts;
 	public static readonly string Seed = CopySeed();
 	// The game's static fields as a new program has them; their collections start empty.
 	static readonly Dictionary<FieldInfo, object> InitialStatics = typeof(MainController).Assembly.GetTypes()
@@ -33,8 +34,11 @@ public sealed class Game : IDisposable
 	public readonly string Data = Path.Combine(Path.GetTempPath(), "quizandfly-" + Guid.NewGuid().ToString("N"));
 	public MainController Main;
 
-	public Game(bool acceptTerms = true)
+	readonly bool debugShortcuts;
+
+	public Game(bool acceptTerms = true, bool debugShortcuts = false)
 	{
+		this.debugShortcuts = debugShortcuts;
 		if (server == null)
 		{
 			TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
@@ -93,9 +97,9 @@ public sealed class Game : IDisposable
 		}
 		Braravex.BRARETEC.Instance.Events.Clear();
 		Application.openedUrls.Clear();
-		UnityEngine.Random.seed = 7;
+		UnityEngine.Random.seed = ++starts;
 		Application.persistentDataPath = Data;
-		Main = SceneBuilder.Build(ServerUrl);
+		Main = SceneBuilder.Build(ServerUrl, debugShortcuts);
 		Engine.Run(1f);
 	}
 
@@ -229,6 +233,20 @@ public sealed class Game : IDisposable
 		Do("click playButton");
 		Do("click flyButton");
 		Do("click skipFlightButton");
+	}
+
+	/// <summary>
+	/// From the start menu to the participate view (switching campaigns needs an account), where it registers.
+	/// </summary>
+	public string Register(string nickname, string email, string password)
+	{
+		Do("click extrasButton");
+		Do("click switchCampaignButton");
+		Do("type nicknameInput " + nickname);
+		Do("type emailInput " + email);
+		Do("type passwordInput " + password);
+		Do("click confirmButton");
+		return Label("ParticipateView/viewPanel/feedbackLabel");
 	}
 
 	public void Dispose()
