@@ -282,25 +282,11 @@ public class MainController : MonoBehaviour
 	}
 
 	/// <summary>
-	/// The hangar's aircraft flags, taken by name: HANGAR_AIRCRAFTS is ordered unlike AIRCRAFT and the docks.
+	/// HangarView has taken the coins and set the aircraft's flag by its name; the unlock is kept.
 	/// </summary>
 	public void onAircraftUnlocked(HANGAR_AIRCRAFTS aircraft)
 	{
-		switch (aircraft)
-		{
-			case HANGAR_AIRCRAFTS.SOLAR:
-				GameControl.control.unlockedSolarplane = true;
-				break;
-			case HANGAR_AIRCRAFTS.BALLOON:
-				GameControl.control.unlockedBalloon = true;
-				break;
-			case HANGAR_AIRCRAFTS.BIPLANE:
-				GameControl.control.unlockedBiplane = true;
-				break;
-			case HANGAR_AIRCRAFTS.HELICOPTER:
-				GameControl.control.unlockedHelicopter = true;
-				break;
-		}
+		Debug.Log("unlocked " + aircraft);
 		GameControl.control.Save(true);
 	}
 

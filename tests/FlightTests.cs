@@ -39,10 +39,7 @@ public class FlightTests
 	{
 		using (Game game = new Game())
 		{
-			game.Do("click playButton");
-			game.Do("click flyButton");
-			game.Do("click goButton");
-			game.Do("click okButton");
+			game.Fly();
 			for (int second = 0; second < 8; second++)
 			{
 				game.Run(1);
@@ -60,10 +57,7 @@ public class FlightTests
 	{
 		using (Game game = new Game())
 		{
-			game.Do("click playButton");
-			game.Do("click flyButton");
-			game.Do("click goButton");
-			game.Do("click okButton");
+			game.Fly();
 			game.Run(2);
 			game.Do("click pauseButton");
 			game.Do("click backButton");
@@ -81,11 +75,7 @@ public class FreeAndExplorationFlightTests
 	{
 		using (Game game = new Game())
 		{
-			game.Do("click playButton");
-			game.Do("tap MapFeaturedFreeFlight");
-			game.Do("tap MapFeaturedFreeFlight");
-			game.Do("click goButton");
-			game.Do("click okButton");
+			game.Fly("MapFeaturedFreeFlight");
 			Assert.True(StateController.freeFlightMode);
 			game.Run(30);
 			Assert.True(game.Main.airplaneController.isFlying);
@@ -103,11 +93,7 @@ public class FreeAndExplorationFlightTests
 	{
 		using (Game game = new Game())
 		{
-			game.Do("click playButton");
-			game.Do("tap MapFeaturedExplorationFlight");
-			game.Do("tap MapFeaturedExplorationFlight");
-			game.Do("click goButton");
-			game.Do("click okButton");
+			game.Fly("MapFeaturedExplorationFlight");
 			string city = game.Main.randomCity;
 			Assert.Contains("missionLabel: Mission: fly to " + city + " to win 50 coins", game.Screen);
 

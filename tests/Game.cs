@@ -225,6 +225,23 @@ public sealed class Game : IDisposable
 	}
 
 	/// <summary>
+	/// From the start menu into the air: the first route, or the flight of a featured map dot (tapped twice).
+	/// </summary>
+	public void Fly(string mapDot = null)
+	{
+		Do("click playButton");
+		if (mapDot == null)
+			Do("click flyButton");
+		else
+		{
+			Do("tap " + mapDot);
+			Do("tap " + mapDot);
+		}
+		Do("click goButton");
+		Do("click okButton");
+	}
+
+	/// <summary>
 	/// From the start menu to the first route's quiz, paying 30 coins to skip the flight.
 	/// </summary>
 	public void SkipToQuiz()

@@ -21,7 +21,7 @@ public class MiniJSON
 		}
 		else if (value is string || value is char)
 		{
-			writeString(sb, value.ToString());
+			SimpleJSON.JSONNode.WriteString(sb, value.ToString());
 		}
 		else if (value is bool)
 		{
@@ -39,7 +39,7 @@ public class MiniJSON
 					sb.Append(',');
 				}
 				first = false;
-				writeString(sb, Convert.ToString(entry.Key, CultureInfo.InvariantCulture));
+				SimpleJSON.JSONNode.WriteString(sb, Convert.ToString(entry.Key, CultureInfo.InvariantCulture));
 				sb.Append(':');
 				write(sb, entry.Value);
 			}
@@ -70,36 +70,8 @@ public class MiniJSON
 		}
 		else
 		{
-			writeString(sb, value.ToString());
+			SimpleJSON.JSONNode.WriteString(sb, value.ToString());
 		}
 	}
 
-	static void writeString(StringBuilder sb, string s)
-	{
-		sb.Append('"');
-		foreach (char c in s)
-		{
-			switch (c)
-			{
-				case '"': sb.Append("\\\""); break;
-				case '\\': sb.Append("\\\\"); break;
-				case '\n': sb.Append("\\n"); break;
-				case '\r': sb.Append("\\r"); break;
-				case '\t': sb.Append("\\t"); break;
-				case '\b': sb.Append("\\b"); break;
-				case '\f': sb.Append("\\f"); break;
-				default:
-					if (c < ' ')
-					{
-						sb.Append("\\u").Append(((int)c).ToString("x4"));
-					}
-					else
-					{
-						sb.Append(c);
-					}
-					break;
-			}
-		}
-		sb.Append('"');
-	}
 }
