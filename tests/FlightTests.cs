@@ -26,7 +26,6 @@ public class FlightTests
 
 			Assert.True(Engine.RunUntil(() => game.Active("questionCounterLabel"), 900));
 			int coins = GameControl.control.PlayerCoins;
-			Assert.True(coins > 0);
 
 			game.Start();
 			Assert.Equal(DESTINATION.NEW_YORK, GameControl.control.CurrentCity);

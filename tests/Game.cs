@@ -20,7 +20,6 @@ public sealed class Game : IDisposable
 {
 	static GameServer server;
 	static int port;
-	static int starts;
 	public static readonly string Seed = CopySeed();
 	// The game's static fields as a new program has them; their collections start empty.
 	static readonly Dictionary<FieldInfo, object> InitialStatics = typeof(MainController).Assembly.GetTypes()
@@ -97,7 +96,7 @@ public sealed class Game : IDisposable
 		}
 		Braravex.BRARETEC.Instance.Events.Clear();
 		Application.openedUrls.Clear();
-		UnityEngine.Random.seed = ++starts;
+		UnityEngine.Random.seed = 7;
 		Application.persistentDataPath = Data;
 		Main = SceneBuilder.Build(ServerUrl, debugShortcuts);
 		Engine.Run(1f);

@@ -90,10 +90,9 @@ public class QuizTests
 
 			game.Do("click backToMapButton");
 			game.Do("click backButton");
-			GameControl.control.PlayerCoins += 30;
-			game.Do("click playButton");
-			game.Do("click flyButton");
-			game.Do("click skipFlightButton");
+			GameControl.control.CurrentCity = DESTINATION.ZURICH;
+			game.SkipToQuiz();
+			Assert.Equal("New York", game.Main.destinationCity);
 			game.AnswerQuiz(i => false);
 			Assert.Equal(31, GameControl.control.PlayerMiles);
 			Assert.Equal(0.6f, (float)GameControl.control.CitiesStat["NEW_YORK"]);

@@ -27,7 +27,7 @@ namespace UnityEngine
 
 	public class WWW
 	{
-		static readonly HttpClient client = new HttpClient { Timeout = TimeSpan.FromSeconds(10) };
+		static readonly HttpClient client = new HttpClient { Timeout = TimeSpan.FromSeconds(10), DefaultRequestHeaders = { ConnectionClose = true } };
 		readonly Task request;
 		byte[] body = new byte[0];
 		string failure;
