@@ -330,7 +330,11 @@ public static class SceneBuilder
 	{
 		Resources.Register("LoadablePrefabs/World/BRIRITOR_Sea", Prefab("BRIRITOR_Sea", go => go.AddComponent<MeshRenderer>()));
 		for (int i = 1; i <= 8; i++)
-			Resources.Register("LoadablePrefabs/World/BRIRITOR_World" + i, Prefab("BRIRITOR_World" + i, go => go.AddComponent<MeshRenderer>()));
+			Resources.Register("LoadablePrefabs/World/BRIRITOR_World" + i, Prefab("BRIRITOR_World" + i, go =>
+			{
+				go.AddComponent<MeshRenderer>();
+				Child(go.transform, "Ship").AddComponent<ShipBehaviour>();
+			}));
 		Resources.Register("LoadablePrefabs/Cloud", Prefab("Cloud", go => go.AddComponent<Cloud>()));
 		Resources.Register("LoadablePrefabs/Wave", Prefab("Wave", go => go.AddComponent<WaveBehaviour>()));
 

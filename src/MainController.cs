@@ -44,7 +44,6 @@ public class MainController : MonoBehaviour
 	public string serverUrl;
 	public string testServerUrl;
 
-
 	[HideInInspector] public View currentView;
 	[HideInInspector] public GameObject currentAircraftUsed;
 	[HideInInspector] public string destinationCity;
@@ -56,7 +55,6 @@ public class MainController : MonoBehaviour
 	public BadgesModel badgesModel;
 	public Destinations DestinationsModel;
 
-	private List<View> views;
 	private List<Campaign> campaigns;
 	private View viewBeforeBrowser;
 	private Trip currentTrip;
@@ -103,7 +101,7 @@ public class MainController : MonoBehaviour
 		audioManager.Load();
 		badgesModel = new BadgesModel(GameControl.control.Badges);
 
-		views = new List<View>() { startView, mapView, hangarView, tripView, questionView, badgesView, extrasView, campaignView, leaderboardView, participateView, codeView, updateView, browserView, commonView, fadeView };
+		List<View> views = new List<View>() { startView, mapView, hangarView, tripView, questionView, badgesView, extrasView, campaignView, leaderboardView, participateView, codeView, updateView, browserView, commonView, fadeView };
 		foreach (View v in views)
 			v.Load();
 
