@@ -88,7 +88,6 @@ namespace UnityEngine
 		public int[] triangles = new int[0];
 		public Vector2[] uv = new Vector2[0];
 		public Color[] colors = new Color[0];
-		public Vector3[] normals = new Vector3[0];
 
 		public void Clear()
 		{
@@ -96,24 +95,10 @@ namespace UnityEngine
 			triangles = new int[0];
 			uv = new Vector2[0];
 			colors = new Color[0];
-			normals = new Vector3[0];
 		}
 
 		public void RecalculateNormals()
 		{
-			normals = new Vector3[vertices.Length];
-			for (int i = 0; i + 2 < triangles.Length; i += 3)
-			{
-				Vector3 n = Vector3.Cross(vertices[triangles[i + 1]] - vertices[triangles[i]], vertices[triangles[i + 2]] - vertices[triangles[i]]);
-				for (int k = 0; k < 3; k++)
-				{
-					normals[triangles[i + k]] += n;
-				}
-			}
-			for (int i = 0; i < normals.Length; i++)
-			{
-				normals[i] = normals[i].normalized;
-			}
 		}
 
 		public void RecalculateBounds()

@@ -337,8 +337,6 @@ namespace UnityEngine
 				}
 			}
 		}
-
-		public bool isActiveAndEnabled { get { return isEnabled && owner != null && owner.activeInHierarchy; } }
 	}
 
 	public class MonoBehaviour : Behaviour
@@ -357,11 +355,6 @@ namespace UnityEngine
 		public void StopCoroutine(string methodName)
 		{
 			Engine.StopCoroutines(this, methodName);
-		}
-
-		public void StopAllCoroutines()
-		{
-			Engine.StopCoroutines(this, null);
 		}
 
 		public void Invoke(string methodName, float time)

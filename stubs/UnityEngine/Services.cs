@@ -35,11 +35,11 @@ namespace UnityEngine
 		}
 	}
 
-	public enum RuntimePlatform { LinuxPlayer, IPhonePlayer, Android }
+	public enum RuntimePlatform { LinuxPlayer, IPhonePlayer }
 	public enum PrimitiveType { Sphere, Capsule, Cylinder, Cube, Plane, Quad }
 	public enum DeviceType { Unknown, Handheld, Console, Desktop }
 	public enum SystemLanguage { English, German, French, Italian }
-	public enum KeyCode { None, Return, Escape, Space, LeftShift, A, B, C, D, E, F, G, H, I, J, K, L, M, N, O, P, Q, R, S, T, U, V, W, X, Y, Z }
+	public enum KeyCode { None, LeftShift, A, B, C, D, E, F, G, H, I, J, K, L, M, N, O, P, Q, R, S, T, U, V, W, X, Y, Z }
 
 	[AttributeUsage(AttributeTargets.Field)]
 	public class SerializeField : Attribute
@@ -160,7 +160,6 @@ namespace UnityEngine
 	public static class Screen
 	{
 		public static int width = 1024;
-		public static int height = 768;
 	}
 
 	// The host presses keys; a press lasts one frame.

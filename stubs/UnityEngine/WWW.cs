@@ -66,8 +66,6 @@ namespace UnityEngine
 			}
 		}
 
-		public bool isDone { get { return request.IsCompleted; } }
-
 		internal bool WaitDone()
 		{
 			request.Wait();

@@ -10,7 +10,7 @@ using UnityEngine;
 public class iTween : MonoBehaviour
 {
 	public enum EaseType { linear, spring, easeOutSine, easeOutCubic }
-	public enum LoopType { none, loop, pingPong }
+	public enum LoopType { none, loop }
 
 	static readonly List<iTween> running = new List<iTween>();
 
