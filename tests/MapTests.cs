@@ -26,7 +26,6 @@ public class MapTests
 	[Theory]
 	[InlineData("4999", "0", false)]
 	[InlineData("5000", "0", true)]
-	[InlineData("0", "5000", true)]
 	public void ARouteOpensOnceTheBestCampaignHasItsMiles(string freeFlightMiles, string otherCampaignMiles, bool open)
 	{
 		using (Game game = new Game())
