@@ -27,6 +27,7 @@ public static class SceneBuilder
 		{ "badgeNameLabel", "badgeUnlockContainer" }, { "badgeDescriptionLabel", "badgeUnlockContainer" }, { "badgeIcon", "badgeUnlockContainer" }, { "facebookButton", "badgeUnlockContainer" }, { "twitterButton", "badgeUnlockContainer" }, { "badgeNotificationCloseButton", "badgeUnlockContainer" },
 		{ "answer1", "scrollViewPanel" }, { "answer2", "scrollViewPanel" }, { "answer3", "scrollViewPanel" }, { "answer4", "scrollViewPanel" }, { "startButton", "scrollViewPanel" },
 		{ "answer1Label", "scrollViewPanel" }, { "answer2Label", "scrollViewPanel" }, { "answer3Label", "scrollViewPanel" }, { "answer4Label", "scrollViewPanel" },
+		{ "questionHelpButton", "speechBubbleSprite" }, { "getHelpLabel", "speechBubbleSprite" },
 		{ "star1Sprite", "starsContainer" }, { "star2Sprite", "starsContainer" }, { "star3Sprite", "starsContainer" }, { "cityNameLabel", "starsContainer" }
 	};
 
