@@ -148,11 +148,7 @@ public class MainController : MonoBehaviour
 
 	public string Md5Sum(string text)
 	{
-		byte[] hash = MD5.Create().ComputeHash(Encoding.UTF8.GetBytes(text));
-		StringBuilder result = new StringBuilder();
-		foreach (byte b in hash)
-			result.Append(b.ToString("x2"));
-		return result.ToString();
+		return Convert.ToHexString(MD5.HashData(Encoding.UTF8.GetBytes(text))).ToLowerInvariant();
 	}
 
 	//menus
@@ -295,7 +291,7 @@ public class MainController : MonoBehaviour
 		hangarManager.hideHangar();
 		EventsManager.TriggerStartLoading();
 
-		tripCoins = null;
+		releaseTripCoins();
 		if (StateController.explorationFlightMode)
 		{
 			currentTrip = new Trip(null, null, true);
@@ -310,10 +306,7 @@ public class MainController : MonoBehaviour
 			currentTrip = createTrip(DestinationsModel.getString(GameControl.control.CurrentCity), destinationCity);
 		}
 		if (currentTrip.TripMotionPath != null)
-		{
-			Coin.ResetAll();
 			tripCoins = CoinPatternBuilder.GetCoinsForTrip(currentTrip);
-		}
 
 		tripView.show();
 		airplaneController.setTrip(currentTrip);
@@ -326,10 +319,18 @@ public class MainController : MonoBehaviour
 	{
 		GeoPoint start = Map.Instance.cities[from].Location;
 		GeoPoint end = Map.Instance.cities[to].Location;
-		Vector3 a = Map.Instance.geoPointToWorldCoordinates(start) + Vector3.up * airplaneController.PLANE_MAX_HEIGHT;
-		Vector3 b = Map.Instance.geoPointToWorldCoordinates(end) + Vector3.up * airplaneController.PLANE_MAX_HEIGHT;
+		Vector3 a = above(start);
+		Vector3 b = above(end);
 		Vector3[] path = { a, Vector3.Lerp(a, b, 0.5f), b };
 		return new Trip(from, to, start, end, path, new MotionPath(path));
+	}
+
+	/// <summary>
+	/// Where the plane flies over a point of the world.
+	/// </summary>
+	Vector3 above(GeoPoint p)
+	{
+		return Map.Instance.geoPointToWorldCoordinates(p) + Vector3.up * airplaneController.PLANE_MAX_HEIGHT;
 	}
 
 	/// <summary>
@@ -337,7 +338,7 @@ public class MainController : MonoBehaviour
 	/// </summary>
 	Trip createFreeFlightTrip()
 	{
-		Vector3 centre = Map.Instance.geoPointToWorldCoordinates(Map.Instance.cities[DestinationsModel.getString(GameControl.control.CurrentCity)].Location) + Vector3.up * airplaneController.PLANE_MAX_HEIGHT;
+		Vector3 centre = above(Map.Instance.cities[DestinationsModel.getString(GameControl.control.CurrentCity)].Location);
 		Vector3[] path = new Vector3[13];
 		for (int i = 0; i < path.Length; i++)
 		{
@@ -408,8 +409,7 @@ public class MainController : MonoBehaviour
 	/// </summary>
 	public void onTripComplete(string city, bool skipped)
 	{
-		tripCoins = null;
-		Coin.ResetAll();
+		releaseTripCoins();
 		tripView.hide();
 		GameControl.control.CurrentCity = DestinationsModel.getEnum(city);
 		GameControl.control.Save(true);
@@ -422,11 +422,19 @@ public class MainController : MonoBehaviour
 		airplaneController.stopFlying();
 		airplaneController.AfterFlightCleanup();
 		airplaneController.isFlying = false;
-		tripCoins = null;
-		Coin.ResetAll();
+		releaseTripCoins();
 		endMission();
 		tripView.hide();
 		showMap();
+	}
+
+	/// <summary>
+	/// The last trip's coins give their pooled objects back.
+	/// </summary>
+	void releaseTripCoins()
+	{
+		tripCoins = null;
+		Coin.ResetAll();
 	}
 
 	//questions
@@ -601,9 +609,7 @@ public class MainController : MonoBehaviour
 		{
 			EventsManager.TriggerStopLoading();
 			updateView.setFeedbackText(TranslationManager.translate("DOWNLOAD_FAILED_FEEDBACK"));
-			updateView.hideCancelButton();
-			updateView.showDownloadButton();
-			updateView.showBackToMenuButton();
+			offerDownload();
 			yield break;
 		}
 
@@ -637,10 +643,15 @@ public class MainController : MonoBehaviour
 		}
 		else
 		{
-			updateView.hideCancelButton();
-			updateView.showDownloadButton();
-			updateView.showBackToMenuButton();
+			offerDownload();
 		}
+	}
+
+	void offerDownload()
+	{
+		updateView.hideCancelButton();
+		updateView.showDownloadButton();
+		updateView.showBackToMenuButton();
 	}
 
 	//campaigns

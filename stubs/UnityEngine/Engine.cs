@@ -151,7 +151,7 @@ namespace UnityEngine
 
 		internal static void Deactivated(GameObject go)
 		{
-			routines.RemoveAll(r => r.owner.gameObject == go || r.owner.transform.IsChildOf(go.transform));
+			routines.RemoveAll(r => r.owner.transform.IsChildOf(go.transform));
 		}
 
 		internal static bool MatchesPath(Transform t, string[] parts)
