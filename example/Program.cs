@@ -183,8 +183,8 @@ public static class Program
 					lines.Add("[label] " + path + ": " + label.text);
 				if (input != null)
 					lines.Add("[input] " + path + ": " + input.value);
-				if (sprite != null && sprite.spriteName.Length > 0)
-					lines.Add("[sprite] " + path + ": " + sprite.spriteName);
+				if (sprite != null)
+					lines.Add("[sprite] " + path + (sprite.spriteName.Length > 0 ? ": " + sprite.spriteName : string.Empty));
 				PieChartMeshController chart = t.GetComponent<PieChartMeshController>();
 				if (chart != null)
 					lines.Add("[chart] " + path + ": " + string.Join(" / ", chart.pieData.Select(d => d.Value)));

@@ -49,8 +49,8 @@ public class QuizTests
 			game.Main.questionsManager.showQuestion(game.Main.questionsManager.createQuestion(questions, index));
 
 			Assert.Equal(type, game.Answer(right));
-			Assert.Equal(right, game.Active("questionCorrectSprite"));
-			Assert.Equal(!right, game.Active("questionWrongSprite"));
+			Assert.Equal(right, game.Screen.Contains("questionCorrectSprite"));
+			Assert.Equal(!right, game.Screen.Contains("questionWrongSprite"));
 		}
 	}
 

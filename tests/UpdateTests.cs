@@ -33,7 +33,7 @@ public class UpdateTests
 			{
 				game.Do("click acceptTermsButton");
 				game.Start();
-				Assert.True(game.Active("newQuestionsSprite"));
+				Assert.Contains("newQuestionsSprite", game.Screen);
 				game.Do("click updateButton");
 				game.Do("click downloadButton");
 				Assert.Contains("feedbackLabel: The new questions are ready.", game.Screen);
@@ -63,7 +63,7 @@ public class UpdateTests
 		{
 			using (Game game = new Game())
 			{
-				Assert.Equal(offered, game.Active("newQuestionsSprite"));
+				Assert.Equal(offered, game.Screen.Contains("newQuestionsSprite"));
 				game.Do("click updateButton");
 				Assert.Equal(offered, game.Active("downloadButton"));
 				Assert.Equal(feedback, game.Label("UpdateView/viewPanel/feedbackLabel"));
