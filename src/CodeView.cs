@@ -31,8 +31,7 @@ public class CodeView : View {
     {
         base.show();
 		hideStatus ();
-        // show always starts on the terms screen.
-        showTermsScreen();
+        showCodeScreen();
 		hideFeedback ();
         // Music is started only when a different track is playing, so returning here does not
         // restart it.

@@ -3,22 +3,31 @@ using Xunit;
 
 public class AccessCodeTests
 {
-	[Theory]
-	[InlineData("QUIZ-2027", "QUIZ-2027")]
-	[InlineData("WRONG", "")]
-	public void TheTermsComeFirstOnceAndOnlyACodeTheServerAcceptsIsKept(string typed, string kept)
+	[Fact]
+	public void ANewPlayerEntersACodeTheServerAcceptsThenTheTermsOnce()
 	{
 		using (Game game = new Game(false))
 		{
-			Assert.Contains("CodeView/viewPanel/scrollviewContainer/acceptTermsButton", game.Screen);
+			Assert.Contains("CodeView/viewPanel/codeInputContainer/codeInput", game.Screen);
+			Assert.DoesNotContain("acceptTermsButton", game.Screen);
 			Assert.DoesNotContain("playButton", game.Screen);
-			game.Main.codeView.codeInput.value = typed;
-			game.Do("click acceptTermsButton");
+			game.Do("type codeInput WRONG");
+			game.Do("click sendCodeButton");
+			Assert.Contains("CodeView/viewPanel/feedbackLabel: This code is not valid.", game.Screen);
+			Assert.Contains("[button] CodeView/viewPanel/sendCodeButton", game.Screen);
+
+			game.Do("click codeRequestButton");
+			Assert.Equal(Game.ServerUrl + "/code-request?lang=English", game.Main.webView.currentUrl);
+			game.Do("click BrowserView/viewPanel/backButton");
+			Assert.Contains("CodeView/viewPanel/codeInputContainer/codeInput", game.Screen);
+
+			game.EnterCode();
 			Assert.Contains("StartView/viewPanel/playButton", game.Screen);
+			Assert.Equal("QUIZ-2027", GameControl.control.Code);
 
 			game.Start();
-			Assert.Equal(kept, GameControl.control.Code);
-			Assert.DoesNotContain("acceptTermsButton", game.Screen);
+			Assert.Equal("QUIZ-2027", GameControl.control.Code);
+			Assert.DoesNotContain("CodeView", game.Screen);
 			Assert.Contains("StartView/viewPanel/playButton", game.Screen);
 		}
 	}

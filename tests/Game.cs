@@ -48,7 +48,17 @@ public sealed class Game : IDisposable
 		}
 		Start();
 		if (acceptTerms)
-			Do("click acceptTermsButton");
+			EnterCode();
+	}
+
+	/// <summary>
+	/// A new player's first screens: the seed's access code, then the terms.
+	/// </summary>
+	public void EnterCode()
+	{
+		Do("type codeInput QUIZ-2027");
+		Do("click sendCodeButton");
+		Do("click acceptTermsButton");
 	}
 
 	public static string ServerUrl { get { return "http://127.0.0.1:" + port; } }

@@ -29,9 +29,8 @@ public class UpdateTests
 		ServeVersion("2", true);
 		try
 		{
-			using (Game game = new Game(false))
+			using (Game game = new Game())
 			{
-				game.Do("click acceptTermsButton");
 				game.Start();
 				Assert.Contains("newQuestionsSprite", game.Screen);
 				game.Do("click updateButton");
@@ -57,12 +56,16 @@ public class UpdateTests
 	public void TheUpdateScreenOffersADownloadOnlyForANewerVersion(string version, bool online, bool offered, string feedback)
 	{
 		ServeVersion(version, false);
-		if (!online)
-			Game.StopServer();
 		try
 		{
 			using (Game game = new Game())
 			{
+				if (!online)
+				{
+					// A first start needs the server for its code; this is a later start.
+					Game.StopServer();
+					game.Start();
+				}
 				Assert.Equal(offered, game.Screen.Contains("newQuestionsSprite"));
 				game.Do("click updateButton");
 				Assert.Equal(offered, game.Active("downloadButton"));
