@@ -305,6 +305,7 @@ public static class SceneBuilder
 		TripView trip = (TripView)roots[typeof(TripView)];
 		Transform tripPanel = TransformOf(Field(trip, "viewPanel", trip.transform));
 		trip.finishLine = Child(tripPanel, "FinishLine");
+		trip.finishLine.transform.position = new Vector3(0, 20, 0);
 		trip.finishLine.AddComponent<BoxCollider>().size = new Vector3(60, 60, 4);
 		trip.finishLine.AddComponent<FinishLineBehaviour>();
 

@@ -299,7 +299,6 @@ public class MainController : MonoBehaviour
 		else if (StateController.freeFlightMode)
 		{
 			currentTrip = createFreeFlightTrip();
-			tripView.finishLine.transform.position = currentTrip.TripPath[0];
 		}
 		else
 		{
@@ -334,26 +333,33 @@ public class MainController : MonoBehaviour
 	}
 
 	/// <summary>
-	/// A closed circle around the current city; the free flight goes round it until it is left.
+	/// A closed circle that starts and ends at the finish line, where the scene places it; the free flight goes round
+	/// it until it is left.
 	/// </summary>
 	Trip createFreeFlightTrip()
 	{
-		Vector3 centre = above(Map.Instance.cities[DestinationsModel.getString(GameControl.control.CurrentCity)].Location);
+		Vector3 start = tripView.finishLine.transform.position;
 		Vector3[] path = new Vector3[13];
 		for (int i = 0; i < path.Length; i++)
 		{
 			Vector2 p = Utils.PointOnCircle(FREE_FLIGHT_RADIUS, i * 30f, Vector2.zero);
-			path[i] = centre + new Vector3(p.x, 0, p.y);
+			path[i] = start + new Vector3(p.x - FREE_FLIGHT_RADIUS, 0, p.y);
 		}
 		return new Trip(path, new MotionPath(path), true);
 	}
 
 	/// <summary>
-	/// The exploration's mission: a city to reach, tagged as the destination, for a reward in coins.
+	/// The exploration's mission: a city to reach, tagged as the destination, for a reward in coins. The plane has
+	/// been put over a city of its own: the mission is one it neither starts over nor touches.
 	/// </summary>
 	void startMission()
 	{
-		randomCity = Map.Instance.citiesNames[UnityEngine.Random.Range(0, Map.Instance.citiesNames.Count)];
+		Bounds start = airplaneController.aircraftObject.collider.bounds;
+		do
+		{
+			randomCity = Map.Instance.citiesNames[UnityEngine.Random.Range(0, Map.Instance.citiesNames.Count)];
+		}
+		while (Map.Instance.cities[randomCity].collider.bounds.Intersects(start));
 		Map.Instance.cities[randomCity].gameObject.tag = "Destination";
 		tripView.setTripCoins(EXPLORATION_MISSION_COINS);
 		tripView.showMission();

@@ -76,7 +76,12 @@ public class FreeAndExplorationFlightTests
 		{
 			game.Fly("MapFeaturedFreeFlight");
 			Assert.True(StateController.freeFlightMode);
-			game.Run(30);
+			// Each lap's coins are counted down at its end; crossing the finish line brings them back for the next.
+			for (int lap = 0; lap < 3; lap++)
+			{
+				Assert.True(Engine.RunUntil(() => game.Main.tripView.tripCoins > 0, 450));
+				Assert.True(Engine.RunUntil(() => game.Main.tripView.tripCoins == 0, 450));
+			}
 			Assert.True(game.Main.airplaneController.isFlying);
 			Assert.True(GameControl.control.FreeFlightCoinRecord > 0);
 			int best = GameControl.control.FreeFlightCoinRecord;
@@ -92,10 +97,24 @@ public class FreeAndExplorationFlightTests
 	{
 		using (Game game = new Game())
 		{
-			game.Fly("MapFeaturedExplorationFlight");
+			// A seed whose next two draws pick the same city: where the plane starts, and the mission unless it is drawn
+			// again. Nothing is paid at take-off.
+			int cities = Map.Instance.citiesNames.Count;
+			int seed = Enumerable.Range(0, 100).First(s => { UnityEngine.Random.seed = s; return UnityEngine.Random.Range(0, cities) == UnityEngine.Random.Range(0, cities); });
+			game.Do("click playButton");
+			game.Do("tap MapFeaturedExplorationFlight");
+			game.Do("tap MapFeaturedExplorationFlight");
+			UnityEngine.Random.seed = seed;
+			game.Do("click goButton");
+			game.Do("click okButton");
+			game.Run(2);
+			Assert.Equal(0, GameControl.control.PlayerCoins);
 			string city = game.Main.randomCity;
 			Assert.Contains("missionLabel: Mission: fly to " + city + " to win 50 coins", game.Screen);
 
+			game.Main.airplaneController.transform.position = Map.Instance.cities[city].transform.position + Vector3.up * 20;
+			game.Run(4);
+			Assert.Equal(50, GameControl.control.PlayerCoins);
 			game.Main.airplaneController.transform.position = Map.Instance.cities[city].transform.position + Vector3.up * 20;
 			game.Run(4);
 			Assert.Equal(50, GameControl.control.PlayerCoins);

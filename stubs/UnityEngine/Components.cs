@@ -126,6 +126,16 @@ namespace UnityEngine
 		public bool enabled = true;
 		public bool isTrigger = true;
 
+		public Bounds bounds
+		{
+			get
+			{
+				Vector3 centre, half;
+				WorldBox(out centre, out half);
+				return new Bounds(centre, half * 2);
+			}
+		}
+
 		// The world axis-aligned box: its centre and half extents.
 		internal virtual void WorldBox(out Vector3 centre, out Vector3 half)
 		{

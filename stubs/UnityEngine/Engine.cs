@@ -441,10 +441,7 @@ namespace UnityEngine
 
 		static bool Overlap(Collider a, Collider b)
 		{
-			Vector3 ca, ea, cb, eb;
-			a.WorldBox(out ca, out ea);
-			b.WorldBox(out cb, out eb);
-			return Mathf.Abs(ca.x - cb.x) <= ea.x + eb.x && Mathf.Abs(ca.y - cb.y) <= ea.y + eb.y && Mathf.Abs(ca.z - cb.z) <= ea.z + eb.z;
+			return a.bounds.Intersects(b.bounds);
 		}
 	}
 

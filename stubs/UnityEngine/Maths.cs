@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine's maths types (Vector2, Vector3, Quaternion, Mathf, Color, Rect, Random):
+// Stand-in for the Unity engine's maths types (Vector2, Vector3, Quaternion, Mathf, Color, Rect, Bounds, Random):
 // the members the game calls, with real maths and Unity's conventions (left-handed axes, degrees, ZXY Euler order).
 using System;
 
@@ -313,6 +313,24 @@ namespace UnityEngine
 			this.y = y;
 			this.width = width;
 			this.height = height;
+		}
+	}
+
+	// An axis-aligned box.
+	public struct Bounds
+	{
+		Vector3 center;
+		Vector3 extents;
+
+		public Bounds(Vector3 center, Vector3 size)
+		{
+			this.center = center;
+			extents = size * 0.5f;
+		}
+
+		public bool Intersects(Bounds b)
+		{
+			return Mathf.Abs(center.x - b.center.x) <= extents.x + b.extents.x && Mathf.Abs(center.y - b.center.y) <= extents.y + b.extents.y && Mathf.Abs(center.z - b.center.z) <= extents.z + b.extents.z;
 		}
 	}
 
