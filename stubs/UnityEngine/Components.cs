@@ -126,22 +126,14 @@ namespace UnityEngine
 		public bool enabled = true;
 		public bool isTrigger = true;
 
-		public Bounds bounds
+		// The world axis-aligned box.
+		public virtual Bounds bounds
 		{
 			get
 			{
-				Vector3 centre, half;
-				WorldBox(out centre, out half);
-				return new Bounds(centre, half * 2);
+				Vector3 s = transform.lossyScale;
+				return new Bounds(transform.position, new Vector3(Mathf.Abs(s.x), Mathf.Abs(s.y), Mathf.Abs(s.z)));
 			}
-		}
-
-		// The world axis-aligned box: its centre and half extents.
-		internal virtual void WorldBox(out Vector3 centre, out Vector3 half)
-		{
-			centre = transform.position;
-			Vector3 s = transform.lossyScale;
-			half = new Vector3(Mathf.Abs(s.x), Mathf.Abs(s.y), Mathf.Abs(s.z)) * 0.5f;
 		}
 	}
 
@@ -150,11 +142,13 @@ namespace UnityEngine
 		public Vector3 size = Vector3.one;
 		public Vector3 center = Vector3.zero;
 
-		internal override void WorldBox(out Vector3 centre, out Vector3 half)
+		public override Bounds bounds
 		{
-			centre = transform.TransformPoint(center);
-			Vector3 s = Vector3.Scale(transform.lossyScale, size);
-			half = new Vector3(Mathf.Abs(s.x), Mathf.Abs(s.y), Mathf.Abs(s.z)) * 0.5f;
+			get
+			{
+				Vector3 s = Vector3.Scale(transform.lossyScale, size);
+				return new Bounds(transform.TransformPoint(center), new Vector3(Mathf.Abs(s.x), Mathf.Abs(s.y), Mathf.Abs(s.z)));
+			}
 		}
 	}
 
