@@ -1,6 +1,7 @@
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
+using System.Runtime.Serialization;
 using System.Runtime.Serialization.Formatters.Binary;
 using System.IO;
 using System;
@@ -136,7 +137,7 @@ public class GameControl : MonoBehaviour
 		
 		Debug.Log("Saving...");
 		BinaryFormatter bf = new BinaryFormatter();
-		FileStream file = File.Create(saveFilePath);
+		MemoryStream file = new MemoryStream();
 		
 		
 		PlayerData data = new PlayerData();
@@ -196,7 +197,7 @@ public class GameControl : MonoBehaviour
 		data.PreviousLanguage = PreviousLanguage;
 		
 		bf.Serialize(file, data);
-		file.Close();
+		File.WriteAllBytes(saveFilePath, file.ToArray());
 		
 		saveQuestionPool();
 		
@@ -229,14 +230,15 @@ public class GameControl : MonoBehaviour
 	{
 		userLanguage = MainController.Instance.Language;
 		Debug.Log(saveFilePath);
+		bool loaded = false;
 		if(File.Exists(saveFilePath))
 		{	
 			FileStream file = File.Open(saveFilePath, FileMode.Open);
-			deserializeData(file);
+			loaded = deserializeData(file);
 			
 			
 		}
-		else
+		if(!loaded)
 		{
 			Debug.Log("creating new save file...");
 			
@@ -294,7 +296,7 @@ public class GameControl : MonoBehaviour
 		}
 	}
 	
-	public void deserializeData(Stream file)
+	public bool deserializeData(Stream file)
 	{
 		try
 		{	
@@ -348,10 +350,14 @@ public class GameControl : MonoBehaviour
 			QuestionsIDPool = new Hashtable ();
 			CataloguesCache = ((data.CataloguesCache != null) && (data.CataloguesCache != string.Empty))? data.CataloguesCache : string.Empty;
 			PreviousLanguage = ((data.PreviousLanguage != null) && (data.PreviousLanguage != string.Empty))? data.PreviousLanguage : userLanguage;
+			SessionKey = (data.SessionKey != null)? data.SessionKey : string.Empty;
+			return true;
 		}
 		catch
 		{
+			file.Close();
 			Debug.LogWarning("ERROR in deserializing data!");
+			return false;
 		}
 		
 		
@@ -363,6 +369,7 @@ public class GameControl : MonoBehaviour
 		{
 			
 			BinaryFormatter bf = new BinaryFormatter();
+			bf.Binder = new PlayerDataBinder();
 			PlayerData serverFileData = (PlayerData)bf.Deserialize(serverFile);
 			Debug.Log("deserialized server file!");
 			serverFile.Close();
@@ -541,7 +548,7 @@ public class GameControl : MonoBehaviour
 			Directory.CreateDirectory(Application.persistentDataPath + "/"+CurrentCampaignId);
 		}
 		
-		Stream bfs = File.Open(outputPath,FileMode.OpenOrCreate,FileAccess.ReadWrite);
+		Stream bfs = File.Open(outputPath,FileMode.Create,FileAccess.ReadWrite);
 		BinaryFormatter bfr = new BinaryFormatter();
 		bfr.Serialize(bfs, QuestionsPool);
 		bfs.Close();
@@ -551,7 +558,7 @@ public class GameControl : MonoBehaviour
 		outputPath = Application.persistentDataPath + "/"+CurrentCampaignId+"/"+tag+"_"+userLanguage+".txt";
 		Debug.Log("Saving "+tag+" under "+outputPath);
 		
-		bfs = File.Open(outputPath,FileMode.OpenOrCreate,FileAccess.ReadWrite);
+		bfs = File.Open(outputPath,FileMode.Create,FileAccess.ReadWrite);
 		bfr = new BinaryFormatter();
 		bfr.Serialize(bfs, QuestionsIDPool);
 		bfs.Close();
@@ -567,17 +574,29 @@ public class GameControl : MonoBehaviour
 			QuestionsIDPool = new Hashtable();
 			return;
 		}
-		Stream bfo = File.Open(inputPath,FileMode.Open,FileAccess.Read);
-		BinaryFormatter bfs = new BinaryFormatter();
-		QuestionsPool = (Hashtable)bfs.Deserialize(bfo);
-		bfo.Close();
-		
-		tag = "QuestionIDPool";
-		inputPath = Application.persistentDataPath + "/"+CurrentCampaignId+"/"+tag+"_"+userLanguage+".txt";
-		bfo = File.Open(inputPath,FileMode.Open,FileAccess.Read);
-		bfs = new BinaryFormatter();
-		QuestionsIDPool = (Hashtable)bfs.Deserialize(bfo);
-		bfo.Close();
+		Stream bfo = null;
+		try
+		{
+			bfo = File.Open(inputPath,FileMode.Open,FileAccess.Read);
+			BinaryFormatter bfs = new BinaryFormatter();
+			QuestionsPool = (Hashtable)bfs.Deserialize(bfo);
+			bfo.Close();
+			
+			tag = "QuestionIDPool";
+			inputPath = Application.persistentDataPath + "/"+CurrentCampaignId+"/"+tag+"_"+userLanguage+".txt";
+			bfo = File.Open(inputPath,FileMode.Open,FileAccess.Read);
+			bfs = new BinaryFormatter();
+			QuestionsIDPool = (Hashtable)bfs.Deserialize(bfo);
+			bfo.Close();
+		}
+		catch
+		{
+			if(bfo != null)
+				bfo.Close();
+			Debug.LogWarning("ERROR in loading question pool!");
+			QuestionsPool = new Hashtable();
+			QuestionsIDPool = new Hashtable();
+		}
 	}
 	
 	public void FlushQuestionPool()
@@ -695,4 +714,17 @@ class PlayerData
 	public string CataloguesCache;
 	
 	public string PreviousLanguage;
+}
+
+// Restricts the player data received from the server to the types that PlayerData holds
+sealed class PlayerDataBinder : SerializationBinder
+{
+	static readonly Type[] allowedTypes = { typeof(PlayerData), typeof(Hashtable), typeof(DESTINATION), typeof(List<int>), typeof(List<string>), typeof(List<List<string>>) };
+
+	public override Type BindToType(string assemblyName, string typeName)
+	{
+		Type type = Type.GetType(typeName + ", " + assemblyName);
+		if(Array.IndexOf(allowedTypes, type) >= 0) return type;
+		throw new SerializationException("Unexpected type in player data: " + typeName);
+	}
 }

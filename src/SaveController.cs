@@ -64,9 +64,8 @@ using UnityEngine;
 			
 			// allocate structures
 			BinaryFormatter bf = new BinaryFormatter();
-			// File.Create truncates any existing save before serialization begins, so a throw in
-			// Serialize leaves the file empty or partial.
-			FileStream file = File.Create (saveFilePath);
+			// Serialized in memory first, so a throw in Serialize leaves the existing save as it was.
+			MemoryStream file = new MemoryStream ();
 			
 			CampaignsData cd = new CampaignsData();
 			cd.CampaignsMiles = this.CampaignsMiles;
@@ -77,7 +76,7 @@ using UnityEngine;
 			Debug.Log ("serializing campaigns data");
 			bf.Serialize (file, cd);
 			Debug.Log ("serialized!");
-			file.Close ();
+			File.WriteAllBytes (saveFilePath, file.ToArray ());
 
 		    // Registered is compared as the string "True", not as a bool.
 		    if (sendToServer && GameControl.control.Registered == "True") { 
@@ -104,13 +103,15 @@ using UnityEngine;
 			Debug.Log (saveFilePath);
 			
 			// if there is a file open it
+			bool loaded = false;
 			if (File.Exists (saveFilePath)) {
 
 				FileStream file = File.Open(saveFilePath, FileMode.Open);
-				deserializeData(file);
+				loaded = deserializeData(file);
 
-			// if not create an empty one
-			} else {
+			}
+			// if not, or it cannot be read, create an empty one
+			if (!loaded) {
 
 				Debug.LogWarning ("creating new save file...");
 				CampaignsMiles = new Hashtable();
@@ -128,17 +129,15 @@ using UnityEngine;
 				// in free flight (campaing "0" is our free flight)
 				CampaignsMiles ["0"] = GameControl.control.PlayerMiles.ToString ();
 
-				// Set only on this branch, never on a successful load.
-				newFileCreated = true;
+				// Set only for a missing file, never on a load, nor for a file that cannot be read.
+				newFileCreated = !File.Exists (saveFilePath);
 
 			}
 		}
 
-		// deserialize an input stream into CampaignsMiles and CampaignsCatalogue
-		public void deserializeData (Stream file)
+		// deserialize an input stream into CampaignsMiles and CampaignsCatalogue; false if it cannot be read
+		public bool deserializeData (Stream file)
 		{
-			// On any failure the three tables keep their previous values, which are null if
-			// nothing was loaded before.
 			try {
 				BinaryFormatter bf = new BinaryFormatter();
 				// The binder limits the stream to CampaignsData and Hashtable types; any other
@@ -152,8 +151,11 @@ using UnityEngine;
 				CampaignsMiles = data.CampaignsMiles != null ? data.CampaignsMiles : new Hashtable();
 				CampaignsCatalogues = data.CampaignsCatalogues != null ? data.CampaignsCatalogues : new Hashtable();
 				CampaignsEndDates = data.CampaignsEndDates != null ? data.CampaignsEndDates : new Hashtable();
+				return true;
 			} catch {
+				file.Close ();
 				Debug.LogWarning ("ERROR in deserializing data!");
+				return false;
 			}
 		}
 

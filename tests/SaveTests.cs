@@ -30,4 +30,24 @@ public class SaveTests
 			Assert.True(game.Main.CheatFound);
 		}
 	}
+
+	[Fact]
+	public void SavesThatCannotBeReadAreStartedAnewAndWrittenAgain()
+	{
+		using (Game game = new Game())
+		{
+			GameControl.control.Save(false);
+			File.WriteAllText(Path.Combine(game.Data, "PlayerData.dat"), "not a save");
+			File.WriteAllText(Path.Combine(game.Data, "CampaignData.dat"), "not a save");
+			game.Start();
+			Assert.Contains("coinsLabel: [000000]0 Coins", game.Screen);
+			Assert.Equal("0", SaveController.instance.CampaignsMiles["0"]);
+
+			GameControl.control.PlayerCoins = 5;
+			GameControl.control.Save(false);
+			game.Start();
+			Assert.Equal(5, GameControl.control.PlayerCoins);
+			Assert.Contains("coinsLabel: [000000]5 Coins", game.Screen);
+		}
+	}
 }
