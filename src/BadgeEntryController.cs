@@ -20,6 +20,10 @@ public class BadgeEntryController : MonoBehaviour {
         EventsManager.OnAchievementUnlocked += checkAchievement;
     }
 
+    private void OnDestroy(){
+        EventsManager.OnAchievementUnlocked -= checkAchievement;
+    }
+
     public void setBadge(Badge badge){
         this.badge = badge;
 

@@ -145,8 +145,8 @@ public class HangarView : View
 	
 	void onSkipFlightPressed(GameObject sender)
 	{
-		// Relies on the button being disabled below 30 coins; nothing here checks the balance
-		// again.
+		// Relies on the button being disabled below 30 coins (on show and after an unlock); nothing
+		// here checks the balance again.
 		GameControl.control.PlayerCoins -=  SKIP_FLIGHT_COST;
 		updateCoinsLabel(GameControl.control.PlayerCoins, 0);
 		
@@ -224,6 +224,7 @@ public class HangarView : View
 		GameControl.control.PlayerCoins -= unlockCost;
 		
 		updateCoinsLabel (GameControl.control.PlayerCoins, 0);
+		skipFlightButton.isEnabled = GameControl.control.PlayerCoins >= SKIP_FLIGHT_COST;
 		
 		GameObject currAircraft = aircraftsObjectsInView[(int)currentAircraft];
 		// One full turn over 1.5 seconds as unlock feedback.

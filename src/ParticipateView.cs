@@ -131,9 +131,7 @@ public class ParticipateView : View {
 	void onCancelRetrievePressed(GameObject sender){
 		hideRetrievePopup ();
 		MainController.Instance.audioManager.playAudio(SOUNDS.BUTTON_PRESSED);
-		// setFeedback translates again, so this key is translated twice; the translated text is
-		// then looked up as a key.
-		setFeedback(TranslationManager.translate("NO_RETRIEVE_MESSAGE"));
+		setFeedback("NO_RETRIEVE_MESSAGE");
 	}
 
 	/// <summary>

@@ -254,7 +254,7 @@ public class PieChartMeshController : MonoBehaviour {
 			Vector2 offset = mPieChart.getOffset(sp);
 			
 			//if left quadrant
-			if(offset.x>0){ 
+			if(offset.x>0 && offset.y != 0){ 
 				//upper left quadrant
 				if(offset.y > 0){
 					if(panGesture.LocalDeltaPosition.x<0 && panGesture.LocalDeltaPosition.y>0) onCounterClockwise(sp);
@@ -278,7 +278,7 @@ public class PieChartMeshController : MonoBehaviour {
 			} 
 			
 			//if right quadrant
-			else if(offset.x<0){ 
+			else if(offset.x<0 && offset.y != 0){ 
 				//upper right quadrant
 				if(offset.y > 0){
 					if(panGesture.LocalDeltaPosition.x<0 && panGesture.LocalDeltaPosition.y<0) onCounterClockwise(sp);

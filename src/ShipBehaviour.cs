@@ -4,7 +4,7 @@ using System.Collections.Generic;
 public class ShipBehaviour : MonoBehaviour 
 {
     /// <summary>
-    /// The list is static and never removed from, so destroyed ships remain in it.
+    /// The list is static; a ship leaves it when it is destroyed.
     /// </summary>
     private static List<ShipBehaviour> instances = new List<ShipBehaviour>();
     public static void SetActive(bool active)
@@ -42,6 +42,11 @@ public class ShipBehaviour : MonoBehaviour
         enabled = false;
 	}
 	
+	void OnDestroy()
+	{
+		instances.Remove(this);
+	}
+
 	void Update() 
 	{
 		transform.eulerAngles += (Vector3.up * turnSpeed * Time.deltaTime);

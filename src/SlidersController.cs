@@ -75,11 +75,12 @@ public class SlidersController : MonoBehaviour {
 		// Two steps put one remaining answer at each end of the slider.
 		horizontalSlider.numberOfSteps = 2;
 		twoAnswers[0] = correctAnswer;
+		twoAnswers[1] = correctAnswer;
 		for (int i = 0; i < answers.Length; i++) {
 			if (answers[i] != correctAnswer) {
-				// Zero marks the slot as empty; the first wrong answer found in ascending order
-				// fills it.
-				if (twoAnswers[1] == 0) {
+				// The correct answer marks the slot as empty; the first wrong answer found in
+				// ascending order fills it.
+				if (twoAnswers[1] == correctAnswer) {
 					twoAnswers[1] = answers[i];
 				}
 			}

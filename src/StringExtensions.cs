@@ -1,3 +1,4 @@
+using System.Globalization;
 using System.Linq;
 using System.Text.RegularExpressions;
 using UnityEngine;
@@ -17,14 +18,16 @@ public static class StringExtensions
 	}
 
 	/// <summary>
-	/// Spaces are stripped before parsing, e.g. "1234 567.891" becomes "1,234,567.89". Separators
-	/// follow the current culture.
+	/// Spaces are stripped before parsing, e.g. "1234 567.891" becomes "1,234,567.89". The input is
+	/// read with a dot as its decimal point; the output's separators follow the current culture.
+	/// Input that is no number, such as "1.2.3", is returned as it is.
 	/// </summary>
 	public static string ToFormattedFloat( this string value ) {
 		if ( !OnlyContainsDigits( value ) ) return value;
 		Debug.Log( "Formatting Number to nice String. Input Value: " + value );
-		value = value.Replace( " ",  string.Empty );
-		value = string.Format( "{0:#,#.##}", float.Parse( value ) );
+		float number;
+		if ( !float.TryParse( value.Replace( " ",  string.Empty ), NumberStyles.Float, CultureInfo.InvariantCulture, out number ) ) return value;
+		value = string.Format( "{0:#,#.##}", number );
 		Debug.Log( "Trimmed Value: " + value );
 		return value;
 	}

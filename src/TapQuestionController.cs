@@ -142,6 +142,7 @@ public class TapQuestionController : MonoBehaviour {
 	private void onAnswer (GameObject sender) {
 		// Stops the carousel so it does not move away from the chosen answer.
 		this.CancelInvoke ("showNext");
+		this.StopCoroutine ("rollBackCarousel");
 		for (int i = 0; i < this.answersButtons.Count; i++) {
 			if (sender == this.answersButtons[i].gameObject) {
                        

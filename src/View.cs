@@ -25,7 +25,7 @@ public abstract class View : MonoBehaviour {
 	/// hideFadeSprite resets to it.
 	/// </summary>
 	public virtual void Load(){
-        if (!enabled)
+        if (!gameObject.activeSelf)
             gameObject.SetActive(true);
 
         init();
@@ -175,7 +175,7 @@ public abstract class View : MonoBehaviour {
     }
 
     public bool isVisible() {
-        return this.enabled;
+        return viewPanel.gameObject.activeInHierarchy;
     }
 
 

@@ -15,12 +15,14 @@ public class HangarTests
 			Assert.Contains("nameLabel: Solar plane", game.Screen);
 			Assert.Equal("disabled", game.Do("click unlockButton"));
 
-			GameControl.control.PlayerCoins = 130;
-			game.Do("click previousButton");
-			game.Do("click nextButton");
+			// Enough coins on showing the hangar for a skip too; the unlock leaves fewer than a skip's 30.
+			GameControl.control.PlayerCoins = 120;
+			game.Do("click backToMapButton");
+			game.Do("click flyButton");
 			game.Do("click unlockButton");
-			Assert.Equal(30, GameControl.control.PlayerCoins);
+			Assert.Equal(20, GameControl.control.PlayerCoins);
 			Assert.Contains("HangarView/viewPanel/goButton", game.Screen);
+			Assert.Equal("disabled", game.Do("click skipFlightButton"));
 
 			game.Start();
 			Assert.True(GameControl.control.unlockedSolarplane);

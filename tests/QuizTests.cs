@@ -98,4 +98,43 @@ public class QuizTests
 			Assert.Equal(0.6f, (float)GameControl.control.CitiesStat["NEW_YORK"]);
 		}
 	}
+
+	[Fact]
+	public void AnswerNumbersAreReadWithADotInAnyCultureAndOtherTextStaysAsItIs()
+	{
+		System.Globalization.CultureInfo culture = System.Globalization.CultureInfo.CurrentCulture;
+		try
+		{
+			System.Globalization.CultureInfo.CurrentCulture = new System.Globalization.CultureInfo("de-DE");
+			Assert.Equal("1.234,5", "1234.5".ToFormattedFloat());
+			Assert.Equal("1.2.3", "1.2.3".ToFormattedFloat());
+			Assert.Equal(" ", " ".ToFormattedFloat());
+		}
+		finally
+		{
+			System.Globalization.CultureInfo.CurrentCulture = culture;
+		}
+	}
+
+	[Fact]
+	public void ATappedAnswerStaysInTheMiddleWhileTheCarouselRollsBack()
+	{
+		using (Game game = new Game())
+		{
+			game.SkipToQuiz();
+			game.Main.questionsManager.CancelInvoke();
+			JSONNode questions = Game.Catalogue("GLOBAL")["questions"];
+			int index = Enumerable.Range(0, questions.Count).First(i => questions[i]["types"][0].AsInt == (int)QUESTION_TYPE.TAP);
+			game.Main.questionsManager.showQuestion(game.Main.questionsManager.createQuestion(questions, index));
+
+			// Four answers of two seconds each, then the carousel rolls back to the first.
+			game.Do("click tapQuestionController/goButton");
+			game.Run(7.8f);
+			string correct = (string)questions[index]["answers"][0];
+			int button = Enumerable.Range(1, 4).First(i => game.Label("tapQuestionController/scrollViewPanel/answer" + i + "Label") == correct);
+			game.Do("click tapQuestionController/scrollViewPanel/answer" + button);
+			game.Run(1.5f);
+			Assert.Equal("answer" + button, game.Main.questionView.tapQuestionController.gridCenter.centeredObject.name);
+		}
+	}
 }

@@ -12,6 +12,8 @@ public class StartTests
 			Assert.Contains("coinsLabel: [000000]0 Coins", game.Screen);
 			Assert.Contains("milesLabel: [000000]0 Miles", game.Screen);
 			Assert.Contains("campaignNameLabel: Campaign: World tour", game.Screen);
+			Assert.True(game.Main.startView.isVisible());
+			Assert.False(game.Main.mapView.isVisible());
 			Assert.True(File.Exists(Path.Combine(game.Data, "Catalogues", "0", "GLOBAL_English.txt")));
 
 			GameControl.control.PlayerCoins = 42;

@@ -1,6 +1,6 @@
 // Stand-in for the Unity engine's player loop: the frame loop that the example and the tests drive. It sends the
 // MonoBehaviour messages (Awake, OnEnable, Start, FixedUpdate, Update, LateUpdate, OnTriggerEnter,
-// OnApplicationPause), runs coroutines and Invoke on scaled time, checks trigger overlaps and destroys at the end
+// OnApplicationPause, OnDestroy), runs coroutines and Invoke on scaled time, checks trigger overlaps and destroys at the end
 // of the frame. Not part of Unity's API: the host's side of the engine.
 using System;
 using System.Collections;
@@ -387,6 +387,10 @@ namespace UnityEngine
 			MonoBehaviour b = c as MonoBehaviour;
 			if (b != null)
 			{
+				if (awoken.Contains(b))
+				{
+					Messages.Call(b, "OnDestroy", null);
+				}
 				behaviours.Remove(b);
 				routines.RemoveAll(r => r.owner == b);
 				invokes.RemoveAll(i => i.target == b);
