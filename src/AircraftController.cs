@@ -129,13 +129,13 @@ public class AircraftController : MonoBehaviour
 	/// </summary>
 	private void onGamePause()
 	{
-		if(gameObject.activeInHierarchy)
+		if(gameObject.activeInHierarchy && audio != null)
 			pauseAudio();
 	}
 	private void onGameResume()
 	{
 		
-		if(gameObject.activeInHierarchy)
+		if(gameObject.activeInHierarchy && aircraftActive && MainController.Instance.audioManager.soundOn && audio != null)
 			playAudio();
 	}
 }

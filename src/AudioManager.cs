@@ -169,7 +169,6 @@ public class AudioManager : MonoBehaviour {
 	}
 	
 	void stopAudioSource( ) {
-		if ( !soundOn ) return;
 		musicAudioSource.Stop( );
 	}
 

@@ -115,9 +115,8 @@ public class CloudFactory : MonoBehaviour
         newCloud.transform.position = cloudPoint;
         newCloud.transform.eulerAngles = new Vector3(0, Random.Range(0f, 360f), 0);
         
-        // Scale multiplies the current scale, so a reused pooled cloud keeps growing or shrinking
-        // across trips.
-        newCloud.transform.localScale = (newCloud.transform.localScale * Random.Range(minScale, maxScale));
+        // Scale multiplies the prefab's scale, so a reused pooled cloud stays within min and max scale.
+        newCloud.transform.localScale = (cloudPrefab.transform.localScale * Random.Range(minScale, maxScale));
 
         clouds.Add (newCloud);
     }

@@ -102,7 +102,7 @@ public class CoinsPatternsManager : MonoBehaviour {
         
 		dislocation.Add(new float[]{MAX_POSITION, 0, -MAX_POSITION});
         dislocation.Add(new float[]{MAX_POSITION, 0, -MAX_POSITION});
-        dislocation.Add(new float[]{MAX_POSITION, 0});
+        dislocation.Add(new float[]{MAX_POSITION});
 		
         pattern = new CoinPattern(coins, dislocation);
         patterns.Add(pattern);

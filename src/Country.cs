@@ -77,7 +77,7 @@ public class Country : MonoBehaviour, IComparable<Country>
         {
             Vector3 start = vertices[i] + new Vector3(0.0f, 0.1f, 0.0f);
             // The modulo joins the last vertex back to the first, which closes the outline.
-            Vector3 end = vertices[(i + 1) % vertices.Length] + new Vector3(0.0f, 0.05f, 0.0f);
+            Vector3 end = vertices[(i + 1) % vertices.Length] + new Vector3(0.0f, 0.1f, 0.0f);
             
             LineRenderer lr = Utils.createLine(start, end, 1);
             lr.transform.parent = this.transform;

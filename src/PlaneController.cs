@@ -425,7 +425,7 @@ public class PlaneController : MonoBehaviour {
 			Map.Instance.worldWidth = (int) worldWidth;
 			worldSectionWidth = worldWidth / worldSectionsNumber;
 			
-			worldSectionsList = worldSections;
+			worldSectionsList = new List<GameObject>(worldSections);
 			worldSectionsDictionary.Clear();
 			foreach(var e in worldSections)
 			{
@@ -681,7 +681,7 @@ public class PlaneController : MonoBehaviour {
 		// The camera is parented back to the aircraft with zero position and rotation, ready for
 		// the next flight.
 		mainCam.parent = aircraftController.transform;
-		mainCam.position = Vector3.zero;
+		mainCam.localPosition = Vector3.zero;
 		mainCam.localRotation = Quaternion.identity;
 		Destroy(airportInstance);
 		airplaneReachedDestination();
@@ -811,12 +811,16 @@ public class PlaneController : MonoBehaviour {
         if(ocean != null)
             ocean.transform.position = oceanOriginalPosition;
 		
-		// Sections go back to the positions recorded when exploration started, which undoes every
-		// sliding window shift.
+		// Sections go back to the positions recorded when exploration started, and the bounds by the
+		// offset the shifts added up to, which undoes every sliding window shift; the next
+		// exploration copies the sections' order anew.
 		foreach (KeyValuePair<GameObject, Vector3> pair in worldSectionsDictionary )
         {
               pair.Key.transform.position = pair.Value;
         }
+        worldMinXDistance -= Map.Instance.Geo_Center_Offset;
+        worldMaxXDistance -= Map.Instance.Geo_Center_Offset;
+        Map.Instance.Geo_Center_Offset = 0;
         
         
         if (fogEffect.activeSelf) {

@@ -18,6 +18,7 @@ public class ShakeObject : MonoBehaviour
         {
             Debug.LogWarning("ATTENTION: Trying to generate second instance of Singleton " + GetType().ToString());
             Destroy(this);
+            return;
         }
         self = this; 
     }
@@ -110,11 +111,12 @@ public class ShakeObject : MonoBehaviour
             this.intensityModifier = intensityModifier;
 
             this.ignoreChildren = ignoreChildren;
-            // Descendants are collected once, here. Children added later are not counter-moved.
+            // Direct children are collected once, here; their own children move with them. Children
+            // added later are not counter-moved.
             if (ignoreChildren)
             {
                 children = new List<Transform>();
-                foreach (Transform t in obj.transform.GetComponentsInChildren<Transform>())
+                foreach (Transform t in obj.transform)
                 {
                     if (t != obj.transform) // Don't include the parent!
                         children.Add(t);
@@ -126,6 +128,11 @@ public class ShakeObject : MonoBehaviour
 
         private void Stop()
         {
+            if (ignoreChildren)
+            {
+                foreach (Transform child in children)
+                    child.position += obj.transform.position - gizmo;
+            }
             obj.transform.position = gizmo;
             obj = null;
             activeShakes.Remove(this);

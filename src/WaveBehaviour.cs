@@ -17,6 +17,12 @@ public class WaveBehaviour : MonoBehaviour
     private float lifetime;
     private float startTime;
     private float endTime;
+    private Vector3 initialScale;
+
+    void Awake()
+    {
+        initialScale = transform.localScale;
+    }
 
 	void OnEnable() 
 	{
@@ -32,9 +38,9 @@ public class WaveBehaviour : MonoBehaviour
         lifetime = Random.Range(lifetimeMin, lifetimeMax);
 
         float scaleFactor = Random.Range(scaleMin, scaleMax);
-        // Scale x/z multiplies the current scale, so a pooled wave shrinks with each reuse; y is
-        // fixed at 0.5.
-        transform.localScale = new Vector3(transform.localScale.x * scaleFactor, 0.5f, transform.localScale.z * scaleFactor);
+        // Scale x/z multiplies the scale the wave was made with, so a pooled wave keeps its size on
+        // reuse; y is fixed at 0.5.
+        transform.localScale = new Vector3(initialScale.x * scaleFactor, 0.5f, initialScale.z * scaleFactor);
 
         startTime = Time.time;
         endTime = startTime + lifetime;

@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using Xunit;
@@ -52,6 +53,27 @@ public class FlightTests
 	}
 
 	[Fact]
+	public void PooledCloudsAndWavesKeepTheirSizesFlightAfterFlight()
+	{
+		using (Game game = new Game())
+		{
+			game.Fly();
+			game.Run(8);
+			game.Do("click pauseButton");
+			game.Do("click backButton");
+			game.Do("click flyButton");
+			game.Do("click goButton");
+			game.Do("click okButton");
+			game.Run(8);
+			Transform pools = GameObject.Find("ObjectPools").transform;
+			foreach (Cloud cloud in pools.GetComponentsInChildren<Cloud>(true))
+				Assert.InRange(cloud.transform.localScale.x, 0.25f, 1.25f);
+			foreach (WaveBehaviour wave in pools.GetComponentsInChildren<WaveBehaviour>(true))
+				Assert.InRange(wave.transform.localScale.x, 0.5f, 1f);
+		}
+	}
+
+	[Fact]
 	public void AbortingAFlightReturnsToTheMap()
 	{
 		using (Game game = new Game())
@@ -69,6 +91,37 @@ public class FlightTests
 
 public class FreeAndExplorationFlightTests
 {
+	[Fact]
+	public void ASecondExplorationFlightFindsTheWorldAsTheFirstDid()
+	{
+		using (Game game = new Game())
+		{
+			PlaneController plane = game.Main.airplaneController;
+			List<GameObject> sections = new List<GameObject>(plane.worldSections);
+			// A start at London, where a window left moved east by a section would move west at once.
+			int cities = Map.Instance.citiesNames.Count;
+			int seed = Enumerable.Range(0, 100).First(s => { UnityEngine.Random.seed = s; return Map.Instance.citiesNames[UnityEngine.Random.Range(0, cities)] == "London"; });
+			List<float> offsets = new List<float>();
+			game.Do("click playButton");
+			for (int flight = 0; flight < 2; flight++)
+			{
+				game.Do("tap MapFeaturedExplorationFlight");
+				game.Do("tap MapFeaturedExplorationFlight");
+				UnityEngine.Random.seed = seed;
+				game.Do("click goButton");
+				game.Do("click okButton");
+				offsets.Add(Map.Instance.Geo_Center_Offset);
+				plane.transform.position = new Vector3(1000, 25, 0);
+				game.Run(0.5f);
+				Assert.NotEqual(offsets[flight], Map.Instance.Geo_Center_Offset);
+				game.Do("click pauseButton");
+				game.Do("click backButton");
+			}
+			Assert.Equal(offsets[0], offsets[1]);
+			Assert.Equal(sections, plane.worldSections);
+		}
+	}
+
 	[Fact]
 	public void AFreeFlightLoopsAndKeepsTheBestCoins()
 	{
