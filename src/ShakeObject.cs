@@ -117,10 +117,7 @@ public class ShakeObject : MonoBehaviour
             {
                 children = new List<Transform>();
                 foreach (Transform t in obj.transform)
-                {
-                    if (t != obj.transform) // Don't include the parent!
-                        children.Add(t);
-                }
+                    children.Add(t);
             }
 
             isActive = true;
