@@ -52,14 +52,14 @@ public class AudioManager : MonoBehaviour {
 	/// <summary>
 	/// plays a sound and check if there is another on going and if it's give the second channel
 	/// </summary>
-	public void playAudio( SOUNDS a ) {
+	public void playAudio( SOUNDS sound ) {
 		if ( !soundOn ) return;
 		// Uses channel 1, else channel 2; when both are busy the new sound is dropped, not queued.
 		AudioSource source = soundChannel1;
 		if ( source.isPlaying ) source = soundChannel2;
 		if ( source.isPlaying ) return;
 
-		switch ( a ) {
+		switch ( sound ) {
 			case SOUNDS.BUTTON_PRESSED:
 				source.clip = buttonPressed;
 				break;
@@ -192,9 +192,9 @@ public class AudioManager : MonoBehaviour {
 	void onMusicFaded( object m ) {
 		// The value arrives boxed. After Stop, playMusic starts a new track instead of fading
 		// again.
-		MUSIC audioClip = ( MUSIC )( int )m;
+		MUSIC music = ( MUSIC )m;
 		musicAudioSource.Stop( );
 		musicAudioSource.clip = null;
-		playMusic( audioClip );
+		playMusic( music );
 	}
 }

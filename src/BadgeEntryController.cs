@@ -12,7 +12,7 @@ public class BadgeEntryController : MonoBehaviour {
     public UIButton badgeButton;
 
     private Badge badge;
-    private string description, name, badgeIconName;
+    private string description, badgeTitle, badgeIconName;
 
     private void Start(){
         UIEventListener.Get(badgeBackground.gameObject).onClick += onBadgePressed;
@@ -28,11 +28,11 @@ public class BadgeEntryController : MonoBehaviour {
         this.badge = badge;
 
         description = TranslationManager.translate(badge.description);
-        name        = TranslationManager.translate(badge.name);
+        badgeTitle  = TranslationManager.translate(badge.name);
         badgeIconName = badge.imageName;
         
         BadgeIcon.spriteName = badgeIconName;
-        badgeName.text = name;
+        badgeName.text = badgeTitle;
         
         // unlock sets both the background and the button's normal sprite, so hover and press
         // states do not restore the locked look.
@@ -55,13 +55,13 @@ public class BadgeEntryController : MonoBehaviour {
     /// <summary>
     /// Events for other badge ids, or arriving before setBadge, are ignored.
     /// </summary>
-    private void checkAchievement(int b){
+    private void checkAchievement(int badgeId){
         try{
-            if(badge != null && badge.id == b)
+            if(badge != null && badge.id == badgeId)
                 unlock();
         }
         catch{
-            Debug.LogWarning("ERROR in checking achievement in badge controller "+b);
+            Debug.LogWarning("ERROR in checking achievement in badge controller "+badgeId);
         }
     }
 }

@@ -90,9 +90,9 @@ public class BadgesView : View
                     currentRow = NGUITools.AddChild(scrollviewGrid.gameObject, entryPrefab);
 
                 }
-                BadgeEntryController curE = currentRow.transform.GetChild(i).GetComponent<BadgeEntryController>();
-                curE.setBadge(badges[b]);
-                badgesControllers.Add(curE);
+                BadgeEntryController entry = currentRow.transform.GetChild(i).GetComponent<BadgeEntryController>();
+                entry.setBadge(badges[b]);
+                badgesControllers.Add(entry);
                 i++;
                 i = i % 4;
             }
@@ -112,8 +112,7 @@ public class BadgesView : View
       badges = bm.Badges;
         for(int b = 0; b < badgesControllers.Count; ++b)
         {
-            BadgeEntryController curController = badgesControllers[b];
-            curController.setBadge(badges[b]);
+            badgesControllers[b].setBadge(badges[b]);
         }
 
     }

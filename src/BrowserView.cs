@@ -55,10 +55,10 @@ public class BrowserView : View {
         }
     }
 
-    void HandleOnReceivedKeycode(UniWebView webView, int codeInt)
+    void HandleOnReceivedKeycode(UniWebView webView, int keyCode)
     {
         // 4 is the Android back key code.
-        if (codeInt == 4)
+        if (keyCode == 4)
         {
             this.onBackPress(null);
         }

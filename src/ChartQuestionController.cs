@@ -52,10 +52,10 @@ public class ChartQuestionController : MonoBehaviour
 			pieChartsControllers[i].show();
 		}
 		
-		var answer = q.Answers;
-		int a1 = int.Parse( answer[0] );
-		int a2 = int.Parse( answer[1] );
-		int a3 = int.Parse( answer[2] );
+		var answers = q.Answers;
+		int a1 = int.Parse( answers[0] );
+		int a2 = int.Parse( answers[1] );
+		int a3 = int.Parse( answers[2] );
 
 		// Int Range excludes the max, so the correct chart lands on index 0, 1 or 2.
 		int randomIndex = UnityEngine.Random.Range( 0, 3 );

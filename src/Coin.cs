@@ -73,7 +73,7 @@ public enum COIN {NONE, MINUS1, PLUS1, MINUS2, PLUS2, MINUS5, PLUS5, BRIRITOR }
 		{
 			// Phases are a quarter second apart. With i=1 the offset is sin((t+0.25)*2.5)*0.5, so
 			// rows bob out of step within ±0.5 units.
-			float indexOffset = (float)i * (1.0f/(float)numIdlePositions);
+			float indexOffset = i * (1.0f/numIdlePositions);
 			idlePositions.Add( Mathf.Sin((Time.time + indexOffset) * idleAnimationSpeed) * idleAnimationStrength	);
 		}
 

@@ -54,7 +54,6 @@ public static class CoinPatternBuilder
 		public CoinPattern(Trip trip, float patternStartOffset, float patternEndOffset)
 		{
 			rows = new List<CoinRow>();
-			this.rows = rows;
 			this.trip = trip;
 
 			if(trip.IsLooping==false){
@@ -80,9 +79,7 @@ public static class CoinPatternBuilder
 
 			// Example: 870 over 34 rows gives about 25.6. With zero rows this is infinity, but
 			// ToCoins then has no rows to step.
-			float patternStep = patternTripLength / numRows;
-
-			this.patternStep = patternStep;
+			this.patternStep = patternTripLength / numRows;
 		}
 
 
@@ -91,18 +88,18 @@ public static class CoinPatternBuilder
 		{
 			string patternString = "CoinPattern:\n ";
 
-			int count = 0;
+			int rowNumber = 0;
 			foreach(CoinRow r in rows)
 			{
-				count++;
-				patternString = patternString + "Row " + count + ":\n";
+				rowNumber++;
+				patternString = patternString + "Row " + rowNumber + ":\n";
 
-				int count2 = 0;
+				int coinNumber = 0;
 				foreach(Coin c in r.coins)
 				{
-					count2++;
+					coinNumber++;
 					patternString = patternString + 
-						"Coin " + count2 + 
+						"Coin " + coinNumber + 
 							": Value = " + c.value + 
 							", XPos = " + c.offsetX + 
 							"\n";
@@ -187,8 +184,7 @@ public static class CoinPatternBuilder
         Debug.Log("Creating Pattern with Difficulty " + difficulty);
 
         CoinPattern pattern = InitializePattern(t, difficulty);
-        List<Coin> coins = pattern.ToCoins();
-        return coins;
+        return pattern.ToCoins();
     }
 	
 	public static CoinPattern InitializePattern(Trip t, float difficulty){
@@ -206,7 +202,7 @@ public static class CoinPatternBuilder
         int numRows = Mathf.FloorToInt((t.TripMotionPath.length - patternStartPos - patternEndPos) / coinRowDistance);
         string patternString = string.Empty;
         int currentRows = 0;
-        string nextRow = string.Empty;
+        string nextPiece = string.Empty;
 
         int maxIterations = 50;
 
@@ -221,10 +217,10 @@ public static class CoinPatternBuilder
 					break;
 				}
 
-				nextRow = CoinPatternData.GetPatternForDifficulty(difficulty);
+				nextPiece = CoinPatternData.GetPatternForDifficulty(difficulty);
 				// Rows are counted by '\n', so a pattern's last row must end with a newline to be
 				// counted.
-				int rows = nextRow.Count(x => x == '\n');
+				int rows = nextPiece.Count(x => x == '\n');
 				if(currentRows + rows <= numRows)
 				{
 					currentRows += rows;
@@ -232,7 +228,7 @@ public static class CoinPatternBuilder
 				}
 				else
 				{
-					nextRow = string.Empty;
+					nextPiece = string.Empty;
 					if(j == maxIterations - 1)
 					{
 						// if we reach the target row count while this happens, that is fine
@@ -242,7 +238,7 @@ public static class CoinPatternBuilder
 				}
 			}
 
-			patternString = patternString + nextRow;
+			patternString = patternString + nextPiece;
 
 			// Ending one row short of the target is accepted.
 			if(currentRows >= numRows - 1)
@@ -252,9 +248,7 @@ public static class CoinPatternBuilder
         }
 
 
-        CoinPattern patternBase = CreatePatternFromString(patternString);
-
-        return patternBase;
+        return CreatePatternFromString(patternString);
     }
 
     private static float GetRowDistanceForDifficulty(float diff)
@@ -302,11 +296,11 @@ public static class CoinPatternBuilder
 		
 		string printRows = string.Empty;
 		
-		int inverter=0;
+		int rowIndex=0;
 		foreach(string r in rowsStrings){			
 			// The row's index also selects its idle bob phase.
-			pattern.AddRow(BuildCoinRow(r, inverter));            
-            inverter++;
+			pattern.AddRow(BuildCoinRow(r, rowIndex));            
+            rowIndex++;
 
             printRows = printRows + r + "\n";
 		}
@@ -325,7 +319,7 @@ public static class CoinPatternBuilder
 		
 		// Example: maxDist 8 and 5 chars gives step 4, so slots sit at -8,-4,0,4,8. A single char
 		// divides by zero, but its coin sits at 0 before the step is added.
-		float numSteps = (2 / ( (float)numCoins - 1 )) * maxDistFromPath; //don't use integer if it can be float
+		float step = (2 / ( (float)numCoins - 1 )) * maxDistFromPath; //don't use integer if it can be float
 		
 		
 		float offsetFromCenterPath;
@@ -350,7 +344,7 @@ public static class CoinPatternBuilder
 				coin = new Coin( coinType, offsetFromCenterPath, rowNumber, pool );
 				coinRow.AddCoin(coin);
 			}
-			offsetFromCenterPath += numSteps;
+			offsetFromCenterPath += step;
 		}
 		
 		return coinRow;
@@ -359,8 +353,7 @@ public static class CoinPatternBuilder
     private static float GetDifficulty()
     {
         // Example: 1250 lifetime coins gives half of diffMax; 2500 or more gives diffMax.
-        float coinPercentageOfTotal = Mathf.Min(CoinPatternData.diffMax, ((float)GameControl.control.PlayerCoinsLifetime / (float)difficultyCoinsMax) * CoinPatternData.diffMax);
-        return coinPercentageOfTotal;
+        return Mathf.Min(CoinPatternData.diffMax, ((float)GameControl.control.PlayerCoinsLifetime / difficultyCoinsMax) * CoinPatternData.diffMax);
     }
 
 

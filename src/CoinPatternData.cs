@@ -49,10 +49,10 @@ public static class CoinPatternData {
         /// </summary>
         public Pattern GetRandomPattern () {
             float randomValue = UnityEngine.Random.Range(0, this.totalWeight);
-            float decrement = 0;
+            float cumulativeWeight = 0;
             foreach (Pattern p in this.patterns) {
-                decrement += p.weight;
-                if (randomValue <= decrement) {
+                cumulativeWeight += p.weight;
+                if (randomValue <= cumulativeWeight) {
                     return p;
                 }
             }
