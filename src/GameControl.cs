@@ -137,7 +137,7 @@ public class GameControl : MonoBehaviour
 		
 		Debug.Log("Saving...");
 		BinaryFormatter bf = new BinaryFormatter();
-		MemoryStream file = new MemoryStream();
+		MemoryStream buffer = new MemoryStream();
 		
 		
 		PlayerData data = new PlayerData();
@@ -196,8 +196,8 @@ public class GameControl : MonoBehaviour
 		data.CataloguesCache = CataloguesCache;
 		data.PreviousLanguage = PreviousLanguage;
 		
-		bf.Serialize(file, data);
-		File.WriteAllBytes(saveFilePath, file.ToArray());
+		bf.Serialize(buffer, data);
+		File.WriteAllBytes(saveFilePath, buffer.ToArray());
 		
 		saveQuestionPool();
 		
@@ -526,9 +526,9 @@ public class GameControl : MonoBehaviour
 		Debug.Log("saving catalogue " + catalogue);
 		try
 		{
-			FileInfo t = new FileInfo(Application.persistentDataPath+"/Catalogues/"+CurrentCampaignId+"/"+catalogue+"_"+userLanguage+".txt");
-			t.Directory.Create();
-			File.WriteAllText(t.FullName, text);
+			FileInfo catalogueFile = new FileInfo(Application.persistentDataPath+"/Catalogues/"+CurrentCampaignId+"/"+catalogue+"_"+userLanguage+".txt");
+			catalogueFile.Directory.Create();
+			File.WriteAllText(catalogueFile.FullName, text);
 		}
 		catch
 		{
@@ -548,20 +548,20 @@ public class GameControl : MonoBehaviour
 			Directory.CreateDirectory(Application.persistentDataPath + "/"+CurrentCampaignId);
 		}
 		
-		Stream bfs = File.Open(outputPath,FileMode.Create,FileAccess.ReadWrite);
-		BinaryFormatter bfr = new BinaryFormatter();
-		bfr.Serialize(bfs, QuestionsPool);
-		bfs.Close();
+		Stream stream = File.Open(outputPath,FileMode.Create,FileAccess.ReadWrite);
+		BinaryFormatter bf = new BinaryFormatter();
+		bf.Serialize(stream, QuestionsPool);
+		stream.Close();
 		
 		
 		tag = "QuestionIDPool";
 		outputPath = Application.persistentDataPath + "/"+CurrentCampaignId+"/"+tag+"_"+userLanguage+".txt";
 		Debug.Log("Saving "+tag+" under "+outputPath);
 		
-		bfs = File.Open(outputPath,FileMode.Create,FileAccess.ReadWrite);
-		bfr = new BinaryFormatter();
-		bfr.Serialize(bfs, QuestionsIDPool);
-		bfs.Close();
+		stream = File.Open(outputPath,FileMode.Create,FileAccess.ReadWrite);
+		bf = new BinaryFormatter();
+		bf.Serialize(stream, QuestionsIDPool);
+		stream.Close();
 	}
 	
 	public void loadQuestionPool()
@@ -574,25 +574,25 @@ public class GameControl : MonoBehaviour
 			QuestionsIDPool = new Hashtable();
 			return;
 		}
-		Stream bfo = null;
+		Stream stream = null;
 		try
 		{
-			bfo = File.Open(inputPath,FileMode.Open,FileAccess.Read);
-			BinaryFormatter bfs = new BinaryFormatter();
-			QuestionsPool = (Hashtable)bfs.Deserialize(bfo);
-			bfo.Close();
+			stream = File.Open(inputPath,FileMode.Open,FileAccess.Read);
+			BinaryFormatter bf = new BinaryFormatter();
+			QuestionsPool = (Hashtable)bf.Deserialize(stream);
+			stream.Close();
 			
 			tag = "QuestionIDPool";
 			inputPath = Application.persistentDataPath + "/"+CurrentCampaignId+"/"+tag+"_"+userLanguage+".txt";
-			bfo = File.Open(inputPath,FileMode.Open,FileAccess.Read);
-			bfs = new BinaryFormatter();
-			QuestionsIDPool = (Hashtable)bfs.Deserialize(bfo);
-			bfo.Close();
+			stream = File.Open(inputPath,FileMode.Open,FileAccess.Read);
+			bf = new BinaryFormatter();
+			QuestionsIDPool = (Hashtable)bf.Deserialize(stream);
+			stream.Close();
 		}
 		catch
 		{
-			if(bfo != null)
-				bfo.Close();
+			if(stream != null)
+				stream.Close();
 			Debug.LogWarning("ERROR in loading question pool!");
 			QuestionsPool = new Hashtable();
 			QuestionsIDPool = new Hashtable();

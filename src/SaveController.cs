@@ -65,7 +65,7 @@ using UnityEngine;
 			// allocate structures
 			BinaryFormatter bf = new BinaryFormatter();
 			// Serialized in memory first, so a throw in Serialize leaves the existing save as it was.
-			MemoryStream file = new MemoryStream ();
+			MemoryStream buffer = new MemoryStream ();
 			
 			CampaignsData cd = new CampaignsData();
 			cd.CampaignsMiles = this.CampaignsMiles;
@@ -74,9 +74,9 @@ using UnityEngine;
 
 			// serialize data
 			Debug.Log ("serializing campaigns data");
-			bf.Serialize (file, cd);
+			bf.Serialize (buffer, cd);
 			Debug.Log ("serialized!");
-			File.WriteAllBytes (saveFilePath, file.ToArray ());
+			File.WriteAllBytes (saveFilePath, buffer.ToArray ());
 
 		    // Registered is compared as the string "True", not as a bool.
 		    if (sendToServer && GameControl.control.Registered == "True") { 
@@ -175,8 +175,7 @@ using UnityEngine;
 				// miles for campaign
 				Debug.Log ("merging local data with server data ");
 				Hashtable serverCampaignsMiles = data.CampaignsMiles != null ? data.CampaignsMiles : new Hashtable();
-				foreach (object _key in serverCampaignsMiles.Keys) {
-					string key = (string)_key;
+				foreach (string key in serverCampaignsMiles.Keys) {
 					string serverMiles = (string)serverCampaignsMiles[key];
 					int serverMilesInt = int.Parse(serverMiles);
 					// A campaign missing locally counts as 0, so any positive server value is
