@@ -123,8 +123,8 @@ public class DebugController : MonoBehaviour
                 {
                     GameControl.control.CurrentCity++;
                 }
-                // Wraps to ZURICH after enum value 10, skipping UNDEFINED.
-                if ((int)GameControl.control.CurrentCity > 10)
+                // Wraps to ZURICH after SYDNEY, skipping UNDEFINED.
+                if ((int)GameControl.control.CurrentCity > (int)DESTINATION.SYDNEY)
                 {
                     GameControl.control.CurrentCity = DESTINATION.ZURICH;
                 }

@@ -110,7 +110,7 @@ public class Map : MonoBehaviour
 
     public GeoPoint worldToGeoPoint(Vector3 worldPos)
     {
-        float lat;
+        float longitude;
         // With worldWidth 100 and x = 70: 70 >= 50, multiplier = 1 + floor(70 / 150) = 1, so x
         // becomes -30.
         if (Mathf.Abs(worldPos.x) >= worldWidth / 2f)
@@ -121,17 +121,17 @@ public class Map : MonoBehaviour
 
             float newWorldPosX = worldPos.x - (sign * worldWidth * multiplier);
 
-            lat = newWorldPosX / SCALE_FACTOR + GEO_CENTER.Y;
+            longitude = newWorldPosX / SCALE_FACTOR + GEO_CENTER.Y;
         }
         else
         {
-            lat = worldPos.x / SCALE_FACTOR + GEO_CENTER.Y;
+            longitude = worldPos.x / SCALE_FACTOR + GEO_CENTER.Y;
         }
 
-        float lon = -worldPos.z / SCALE_FACTOR + GEO_CENTER.X;
-        lon = -lon;
+        float latitude = -worldPos.z / SCALE_FACTOR + GEO_CENTER.X;
+        latitude = -latitude;
 
-        return new GeoPoint(lon, lat);
+        return new GeoPoint(latitude, longitude);
     }
 
     public void centerMap(Vector3 pos)
@@ -230,7 +230,7 @@ public class Map : MonoBehaviour
 
     public void linkdNeighboursAndSort()
     {
-        List<Country> temp = new List<Country>();
+        List<Country> allCountryParts = new List<Country>();
 
         foreach (string key in countries.Keys)
         {
@@ -240,14 +240,14 @@ public class Map : MonoBehaviour
             currentCountryParts.Sort();
             currentCountryParts.Reverse();
             
-            temp.AddRange(currentCountryParts);
+            allCountryParts.AddRange(currentCountryParts);
         }
 
         // Each country adds only its own neighbours, so a link is two-way only if both countries
         // list each other. Calling this again adds duplicates.
-        foreach (Country country in temp)
+        foreach (Country country in allCountryParts)
         {
-            foreach (Country otherCountry in temp)
+            foreach (Country otherCountry in allCountryParts)
             {
                 bool linked = false;
 

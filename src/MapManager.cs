@@ -122,12 +122,12 @@ public class MapManager: MonoBehaviour{
 			// Control points sit a quarter and three quarters along the straight path, pushed 200
 			// units along world forward. Odd-indexed destinations bend the opposite way so
 			// neighbouring routes do not overlap.
-			Vector3 vect1 = startingPosition + (endingPosition - startingPosition) * 0.25f + Vector3.forward * 200 * alternate;
-			Vector3 vect2 = startingPosition + (endingPosition - startingPosition) * 0.75f + Vector3.forward * 200 * alternate;
+			Vector3 control1 = startingPosition + (endingPosition - startingPosition) * 0.25f + Vector3.forward * 200 * alternate;
+			Vector3 control2 = startingPosition + (endingPosition - startingPosition) * 0.75f + Vector3.forward * 200 * alternate;
 			
 			// Point order is start, control, end, control, as MakeCurve takes anchor and control
 			// pairs. Reordering these changes the curve shape.
-			Vector3[] points = {startingPosition, vect1, endingPosition, vect2};
+			Vector3[] points = {startingPosition, control1, endingPosition, control2};
 			
 			// The line is named after the destination and holds 100 points for the curve. Its
 			// index matches the index in currentDestinations, which onPlanePressed and
@@ -214,12 +214,12 @@ public class MapManager: MonoBehaviour{
 		
 		if (GameControl.control.CitiesStat.ContainsKey(destination.ToString())){
 			float bestAccuracy = (float) GameControl.control.CitiesStat[destination.ToString()];
-			int accuracy = getStarsNumber(bestAccuracy);
+			int stars = getStarsNumber(bestAccuracy);
 
-			print ("Best Accuracy for " + city + " is " + bestAccuracy + ", NumStars is " + accuracy);
+			print ("Best Accuracy for " + city + " is " + bestAccuracy + ", NumStars is " + stars);
 			
 			GameObject destinationDot = (GameObject) cityMapDot[city];
-			destinationDot.GetComponent<FeaturedCityManager>().showStars(accuracy, starOnMaterial, starOffMaterial);
+			destinationDot.GetComponent<FeaturedCityManager>().showStars(stars, starOnMaterial, starOffMaterial);
 		}
 	}
 
@@ -286,19 +286,19 @@ public class MapManager: MonoBehaviour{
 	/// The same -2 and -3 codes as in onPlanePressed. Lines are removed on every path once the
 	/// selection is handed to MainController.
 	/// </summary>
-	public void onDestinationSelected(int destination){
-		if(destination == -2){
+	public void onDestinationSelected(int destinationIndex){
+		if(destinationIndex == -2){
 		    MainController.Instance.onFreeFlightSelected();
 			removeAllDestinationLines();
 			return;
 		}
-		if(destination == -3){
+		if(destinationIndex == -3){
 		    MainController.Instance.onExplorationFlightSelected();
 			removeAllDestinationLines();
 			return;
 		}
-		Debug.Log("destination selected: " + currentDestinations[destination]);
-		MainController.Instance.onDestinationSelected(currentDestinations[destination]);
+		Debug.Log("destination selected: " + currentDestinations[destinationIndex]);
+		MainController.Instance.onDestinationSelected(currentDestinations[destinationIndex]);
 		removeAllDestinationLines();
 
 	}

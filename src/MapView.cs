@@ -185,8 +185,7 @@ public class MapView : View
 
 		for (int i = 0; i < destLines.Count; i++)
 		{			
-			var activeMapView = MainController.Instance.mapView;
-			Vector3 mapScreenPosition = activeMapView.mapCamera.WorldToScreenPoint(destLines[i].GetPoint3D01(0.5f));			
+			Vector3 mapScreenPosition = MainController.Instance.mapView.mapCamera.WorldToScreenPoint(destLines[i].GetPoint3D01(0.5f));			
 			destLinesScreenPositions.Add(mapScreenPosition);
 		}
 

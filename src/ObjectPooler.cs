@@ -85,8 +85,7 @@ public class ObjectPooler : MonoBehaviour {
 		}
 		// Expand object pool if no deactivated objects in pool
 		if(willGrow){
-			GameObject result = AddObject();
-			return result;
+			return AddObject();
 		}
 		// Null is returned when every object is active and the pool may not grow.
 		return null;

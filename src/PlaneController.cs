@@ -356,8 +356,8 @@ public class PlaneController : MonoBehaviour {
 				// The landing lerp starts at the normalized point 50 units before the end. For
 				// example, with a trip 1000 long this is (1000 - 50) / 1000 = 0.95. That point is
 				// also where the flight loop hands over, so the plane does not jump.
-				Vector3 landingVector = currentTrip.TripMotionPath.PointOnNormalizedPath((tripLength - landingSequenceDistanceOffset) / tripLength);
-				startPos = landingVector;
+				Vector3 landingStartPos = currentTrip.TripMotionPath.PointOnNormalizedPath((tripLength - landingSequenceDistanceOffset) / tripLength);
+				startPos = landingStartPos;
 				landingDir = landingPos - startPos;
 				landingDir = new Vector3(landingDir.x, 0, landingDir.z).normalized;
 	
@@ -374,7 +374,7 @@ public class PlaneController : MonoBehaviour {
 				
 				airportInstance.transform.position = airportPos;
 				
-				airportInstance.transform.LookAt(landingVector);
+				airportInstance.transform.LookAt(landingStartPos);
 				// The runway looks toward the landing start point and is then turned 180 degrees.
 				// This way its far end points along the approach. The anchor's own x and z tilt is
 				// kept.
@@ -767,8 +767,8 @@ public class PlaneController : MonoBehaviour {
 			
 
             var lat = (geoPosition.Latitude > 0) ? 70 : -70;
-            var log = ((geoPosition.Longitude + 360) % 360) - 180;
-			GeoPoint point = new GeoPoint(lat,log);
+            var lon = ((geoPosition.Longitude + 360) % 360) - 180;
+			GeoPoint point = new GeoPoint(lat,lon);
             Vector3 worldCoord = Map.Instance.geoPointToWorldCoordinates(point);
 
             tripBeacon.transform.rotation = Quaternion.Euler(new Vector3(0,tripBeacon.transform.rotation.eulerAngles.y + 180, 0));

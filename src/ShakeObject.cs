@@ -80,7 +80,7 @@ public class ShakeObject : MonoBehaviour
 
         public bool isActive;
         public GameObject obj;
-        Vector3 gizmo;
+        Vector3 restPosition;
         Vector3 intensityModifier;
         bool ignoreChildren;
         List<Transform> children;
@@ -104,9 +104,8 @@ public class ShakeObject : MonoBehaviour
             this.endIntensity = endIntensity;
 
             this.obj = obj;
-            // gizmo is the rest position: every target is offset from it, and Stop puts the object
-            // back here.
-            this.gizmo = obj.transform.position;
+            // Every target is offset from the rest position, and Stop puts the object back here.
+            this.restPosition = obj.transform.position;
 
             this.intensityModifier = intensityModifier;
 
@@ -128,9 +127,9 @@ public class ShakeObject : MonoBehaviour
             if (ignoreChildren)
             {
                 foreach (Transform child in children)
-                    child.position += obj.transform.position - gizmo;
+                    child.position += obj.transform.position - restPosition;
             }
-            obj.transform.position = gizmo;
+            obj.transform.position = restPosition;
             obj = null;
             activeShakes.Remove(this);
             isActive = false;
@@ -206,10 +205,7 @@ public class ShakeObject : MonoBehaviour
             // weights the direction. An all-zero modifier gives no movement.
             Vector3 shakeVector = new Vector3(UnityEngine.Random.Range(-1f, 1f) * intensityModifier.x, UnityEngine.Random.Range(-1f, 1f) * intensityModifier.y, UnityEngine.Random.Range(-1f, 1f) * intensityModifier.z).normalized;
 
-            Vector3 vectorShake = curIntensity * shakeVector;
-            Vector3 vectorTarget = gizmo + vectorShake;
-
-            return vectorTarget;
+            return restPosition + curIntensity * shakeVector;
         }
     }
 }

@@ -45,10 +45,10 @@ public class Trip {
 
 	private int calculateTripMiles()
 	{
-		double km = Utils.getDistance (CityStartPoint, CityEndPoint);
+		double meters = Utils.getDistance (CityStartPoint, CityEndPoint);
 		// The factor is miles per metre. A distance of 1,000,000 gives 621.37, which rounds to
 		// 621.
-		double miles = km * 0.00062137;
+		double miles = meters * 0.00062137;
 		int roundedMiles = Mathf.RoundToInt ((float) miles);
 		return roundedMiles;
 	}

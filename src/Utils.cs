@@ -132,7 +132,7 @@ public class Utils
     {
         
         float x = lon * 20037392f / 180;
-        float y = Mathf.Log((float)Mathf.Tan((90 + lat) * Mathf.PI / 360)) / ((float)Mathf.PI / 180);
+        float y = Mathf.Log(Mathf.Tan((90 + lat) * Mathf.PI / 360)) / (Mathf.PI / 180);
         y = y * 20037392f / 180;
         return new float[] { x, y };
     }
@@ -314,8 +314,7 @@ public class Utils
     public static string convertStringToUTF8(string s)
     {
         Regex reg = new Regex(@"\\[uU]([0-9A-Fa-f]{4})");
-        string d = reg.Replace(s, m => ((char)System.Int32.Parse(m.Value.Substring(2), System.Globalization.NumberStyles.HexNumber)).ToString());
-        return d;
+        return reg.Replace(s, m => ((char)System.Int32.Parse(m.Value.Substring(2), System.Globalization.NumberStyles.HexNumber)).ToString());
     }
 
     /// <summary>
@@ -412,9 +411,9 @@ public class Utils
     /// </summary>
     public static int[] splitScore(int score)
     {
-        int temp = score - UnityEngine.Random.Range(0, score);
-        int takePoints = score - temp;
-        return new int[2] { temp, takePoints };
+        int keptPoints = score - UnityEngine.Random.Range(0, score);
+        int takePoints = score - keptPoints;
+        return new int[2] { keptPoints, takePoints };
     }
 
     static float Ax, Bx, Cx, Ay, By, Cy, d, e, f, num, x1lo, x1hi, y1lo, y1hi;
@@ -425,7 +424,6 @@ public class Utils
 
     static readonly DateTime UNIX_YEAR_0 = new DateTime(1970, 1, 1); //start epoch date
 
-    private static MatchEvaluator dn;
 
 
 } //End of class

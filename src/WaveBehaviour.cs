@@ -57,9 +57,9 @@ public class WaveBehaviour : MonoBehaviour
 
         float timeSinceStart = Time.time - startTime;
         // 0 to PI over the lifetime, so the wave rises from yMin to yMax and sinks back.
-        float percentage = (timeSinceStart / lifetime) * Mathf.PI;
+        float phase = (timeSinceStart / lifetime) * Mathf.PI;
         
-        float yPos = yMin + Mathf.Sin(percentage) * (yMax - yMin);
+        float yPos = yMin + Mathf.Sin(phase) * (yMax - yMin);
         
         Vector3 forwardPos = transform.position + (Vector3.forward * speed * Time.deltaTime);
 

@@ -71,7 +71,7 @@ public static class WaveFactory
 		// far from center
         Vector3 offset = new Vector3(Random.Range(0.0f, 1.0f), 0.0f, Random.Range(0.0f, 1.0f)).normalized;
 		// Offset length runs from -50 to 50, so the direction can flip.
-		offset *= Random.Range(-50.0f, randomOffset);
+		offset *= Random.Range(-randomOffset, randomOffset);
 
 		wavePos = new Vector3(wavePos.x, -1.5f, wavePos.z) + offset;
 
