@@ -24,7 +24,7 @@ public class CommonView : View
 	/// Badges waiting to be shown; index 0 is the one on screen, later ones wait until it is
 	/// closed.
 	/// </summary>
-	List<Badge> badgesStack;
+	List<Badge> badgeQueue;
 	
 	//error feedback
 	public UILabel errorFeedbackLabel;
@@ -45,7 +45,7 @@ public class CommonView : View
 		
 		// Created before any badge can arrive; setBadgeNotification adds to it without a null
 		// check.
-		badgesStack = new List<Badge>();
+		badgeQueue = new List<Badge>();
 		
 		EventsManager.StartLoading += new EventsManager.StartLoadingEvent(showLoading);
 		EventsManager.StopLoading += new EventsManager.StopLoadingEvent(hideLoading);
@@ -92,11 +92,11 @@ public class CommonView : View
 	
 	//badges =====
 	public void setBadgeNotification(Badge b) {
-		badgesStack.Add(b);
+		badgeQueue.Add(b);
 		
 		// Only the first queued badge is shown at once; the rest are shown from the close handler
 		// in order.
-		if (badgesStack.Count == 1) {
+		if (badgeQueue.Count == 1) {
 			showBadge(b);
 		}
 	}
@@ -121,7 +121,7 @@ public class CommonView : View
 		MainController.Instance.audioManager.playAudio(SOUNDS.BUTTON_PRESSED);
 		
 		// create the twitter message
-		Badge badge = badgesStack[0];
+		Badge badge = badgeQueue[0];
 		// Flags the question view while sharing; cleared again when the pop-up is closed.
 		MainController.Instance.questionView.sharing = true;
 		
@@ -138,7 +138,7 @@ public class CommonView : View
 	void onFacebookPress (GameObject sender) {
 		MainController.Instance.audioManager.playAudio(SOUNDS.BUTTON_PRESSED); 
 
-		Badge badge = badgesStack[0];
+		Badge badge = badgeQueue[0];
 		MainController.Instance.questionView.sharing = true;
 		
 		if(badge != null) 
@@ -155,9 +155,9 @@ public class CommonView : View
 		MainController.Instance.questionView.sharing = false;
 		
 		// Drops the badge just closed so the next one in the queue moves to index 0.
-		badgesStack.RemoveAt(0);
-		if (badgesStack.Count > 0) {
-			showBadge(badgesStack[0]);
+		badgeQueue.RemoveAt(0);
+		if (badgeQueue.Count > 0) {
+			showBadge(badgeQueue[0]);
 		}
 	}
 	

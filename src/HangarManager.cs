@@ -159,13 +159,13 @@ public class HangarManager : MonoBehaviour {
 		private static Dictionary<string, int> dm;
 
 		/// <summary>
-		/// milesRequired is stored as the coin cost. Expects a "Padlock" child with a TapGesture
+		/// coinCost is the unlock price in coins. Expects a "Padlock" child with a TapGesture
 		/// and a "TextMesh" child of its own.
 		/// </summary>
-		public UnlockCriteria(GameObject dock, int milesRequired) {
+		public UnlockCriteria(GameObject dock, int coinCost) {
 			this.dock = dock;
 			padlockSprite = dock.transform.Find("Padlock").gameObject;
-			this.coinCost = milesRequired;
+			this.coinCost = coinCost;
 			plane = dock.GetComponent<HangarDockController>().aircraft;
 			padlockSprite.GetComponent<TapGesture>().StateChanged += TryDoUnlock;
 			UpdateState();

@@ -268,7 +268,7 @@ public class HangarView : View
 					setAircraftUnlocked();
 				}else{
 					setAircraftLocked();
-					unlockButtonLabel.text = string.Format(TranslationManager.translate("UNLOCK_LABEL"), + coinCost);
+					unlockButtonLabel.text = string.Format(TranslationManager.translate("UNLOCK_LABEL"), coinCost);
 				}
 				break;
 			case HANGAR_AIRCRAFTS.BIPLANE:
@@ -276,7 +276,7 @@ public class HangarView : View
 					setAircraftUnlocked();
 				}else{
 					setAircraftLocked();
-					unlockButtonLabel.text = string.Format(TranslationManager.translate("UNLOCK_LABEL"), + coinCost);
+					unlockButtonLabel.text = string.Format(TranslationManager.translate("UNLOCK_LABEL"), coinCost);
 				}
 				break;
 			case HANGAR_AIRCRAFTS.SOLAR:
@@ -284,7 +284,7 @@ public class HangarView : View
 					setAircraftUnlocked();
 				}else{
 					setAircraftLocked();
-					unlockButtonLabel.text = string.Format(TranslationManager.translate("UNLOCK_LABEL"), + coinCost);
+					unlockButtonLabel.text = string.Format(TranslationManager.translate("UNLOCK_LABEL"), coinCost);
 				}
 				break;
 			case HANGAR_AIRCRAFTS.HELICOPTER:
@@ -292,7 +292,7 @@ public class HangarView : View
 					setAircraftUnlocked();
 				}else{
 					setAircraftLocked();
-					unlockButtonLabel.text = string.Format(TranslationManager.translate("UNLOCK_LABEL"), + coinCost);
+					unlockButtonLabel.text = string.Format(TranslationManager.translate("UNLOCK_LABEL"), coinCost);
 				}
 				break;
 			case HANGAR_AIRCRAFTS.JET:

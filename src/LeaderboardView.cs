@@ -243,14 +243,14 @@ public class LeaderboardView : View
 			if(username == GameControl.control.Username){ //this is your score, 
 				username = username + " (" + TranslationManager.translate("YOU_LABEL") + ")";
 	
-				rank = (int)yours["rank"].AsInt;
-				score = (double)yours["bestscore"].AsDouble;
+				rank = yours["rank"].AsInt;
+				score = yours["bestscore"].AsDouble;
 				
 				yourScoreFound = true;
 				
 				bold = true;
 			}else{
-				score = (double)player["bestscore"].AsDouble;
+				score = player["bestscore"].AsDouble;
 				rank = i;
 			}
 			
@@ -280,7 +280,7 @@ public class LeaderboardView : View
 				currentEntry = addEntry();
 			}
 			
-			setEntry(currentEntry, GameControl.control.Username + " (you)", (double)yours["bestscore"].AsDouble, (int)yours["rank"].AsInt, true);
+			setEntry(currentEntry, GameControl.control.Username + " (you)", yours["bestscore"].AsDouble, yours["rank"].AsInt, true);
 		}
 		
 		

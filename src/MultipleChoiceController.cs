@@ -94,11 +94,11 @@ public class MultipleChoiceController : MonoBehaviour
 		shuffledLabels = Utils.shuffleList(shuffledLabels);
 
 		//shuffle answers
-		JSONArray labels = q.Answers;
+		JSONArray jsonAnswers = q.Answers;
 		// Reads the correct answer before shuffling, because answers[0] is the correct one only in
 		// the JSON order.
-		correctAnswer = labels[0];
-		List<string> answers = new List<string>() {labels[0], labels[1], labels[2], labels[3]};
+		correctAnswer = jsonAnswers[0];
+		List<string> answers = new List<string>() {jsonAnswers[0], jsonAnswers[1], jsonAnswers[2], jsonAnswers[3]};
 
 		answers = Utils.shuffleList<string>(answers);
 

@@ -143,10 +143,10 @@ public class ParticipateView : View {
 		MainController.Instance.onRetrieveDataPressed(nicknameInput.value,emailInput.value,passwordInput.value);
 	}
 
-    public void setFeedback(string t)
+    public void setFeedback(string key)
 	{
-		// t is a translation key, not display text.
-		feedbackLabel.text = TranslationManager.translate(t);
+		// key is a translation key, not display text.
+		feedbackLabel.text = TranslationManager.translate(key);
 		NGUITools.SetActive(feedbackLabel.gameObject,true);
 	}
 	

@@ -639,9 +639,9 @@ public class QuestionView : View {
 		// Set before the share call so the next show() skips the layout reset and the summary
 		// stays up.
 		sharing = true;
-		string address = scoredMiles.ToString();
-		string result = scoredAccuracy.ToString("0");
-		MainController.Instance.shareOnFacebook("score", address, result);
+		string miles = scoredMiles.ToString();
+		string accuracy = scoredAccuracy.ToString("0");
+		MainController.Instance.shareOnFacebook("score", miles, accuracy);
 		BRARETECQuizAndFly.Instance.TrackFacebookShare("Score");
 	}
 

@@ -315,8 +315,7 @@ public class QuestionsManager : MonoBehaviour
 			string linkUrl = question ["linkUrl"] != null ? (string)question ["linkUrl"] : string.Empty;
 			string iconUrl = question ["iconUrl"] != null ? (string)question ["iconUrl"] : string.Empty;
 
-			Question result = new Question (id, text, answers, type, labels, coordinates, unit, ratio, promotionalText, linkUrl, iconUrl);
-			return result;
+			return new Question (id, text, answers, type, labels, coordinates, unit, ratio, promotionalText, linkUrl, iconUrl);
 		} catch {
 			Debug.LogWarning ("error in creating question!");
 			return null;
@@ -478,16 +477,14 @@ public class QuestionsManager : MonoBehaviour
 
 			string formattedAnswer = answerString.ToFormattedFloat ();
 
-			bool isCorrect = MainController.Instance.questionView.multipleChoiceController.Answer == (formattedAnswer + unit);
-			return isCorrect;
+			return MainController.Instance.questionView.multipleChoiceController.Answer == (formattedAnswer + unit);
 
 		case QUESTION_TYPE.PIE_CHART:
-			List<PieChartData> answers = MainController.Instance.questionView.chartQuestionController.Answer;
+			List<PieChartData> chartAnswers = MainController.Instance.questionView.chartQuestionController.Answer;
 			// The first three slices are compared exactly by value and in order.
-			bool result = answers [0].Value == question.Answers [0].AsFloat
-			             && answers [1].Value == question.Answers [1].AsFloat
-			             && answers [2].Value == question.Answers [2].AsFloat ? true : false;
-			return result;
+			return chartAnswers [0].Value == question.Answers [0].AsFloat
+			             && chartAnswers [1].Value == question.Answers [1].AsFloat
+			             && chartAnswers [2].Value == question.Answers [2].AsFloat;
 
 		case QUESTION_TYPE.SLIDER:
 			return MainController.Instance.questionView.slidersController.Answer == question.Answers [0].AsFloat;
@@ -496,21 +493,21 @@ public class QuestionsManager : MonoBehaviour
 			return MainController.Instance.questionView.timelineController.Answer == question.Answers [0].AsInt;
 
 		case QUESTION_TYPE.MAP:
-			string a = (string)question.Answers [0];
+			string mapAnswer = (string)question.Answers [0];
 			// Map and tap answers are stored with quotes, which are stripped before comparison.
-			a = a.Replace ("\"", string.Empty);
+			mapAnswer = mapAnswer.Replace ("\"", string.Empty);
 		
-			return MainController.Instance.questionView.mapQuestionController.Answer == a;
+			return MainController.Instance.questionView.mapQuestionController.Answer == mapAnswer;
 			
 		case QUESTION_TYPE.TAP:
-			string b = (string)question.Answers [0];
-			b = b.Replace ("\"", string.Empty);
+			string tapAnswer = (string)question.Answers [0];
+			tapAnswer = tapAnswer.Replace ("\"", string.Empty);
 		
-			return MainController.Instance.questionView.tapQuestionController.Answer == b;
+			return MainController.Instance.questionView.tapQuestionController.Answer == tapAnswer;
 		case QUESTION_TYPE.BALLS:
-			float c = question.Answers [0].AsFloat;
+			float ballsAnswer = question.Answers [0].AsFloat;
 		
-			return MainController.Instance.questionView.ballsQuestionController.Answer == c;
+			return MainController.Instance.questionView.ballsQuestionController.Answer == ballsAnswer;
 		default:
 			Debug.LogError ("no question type found!");
 			return false;
@@ -548,9 +545,9 @@ public class QuestionsManager : MonoBehaviour
 
 		// expert badge
 		if (!GameControl.control.Badges.ContainsKey ((int)BADGE.EXPERT)) {
-			object obj = MainController.Instance.badgesModel.getData ("correctQuestionsAnswered");
+			object storedCount = MainController.Instance.badgesModel.getData ("correctQuestionsAnswered");
 
-			int correctAnswers = obj == null ? 0 : (int)obj;
+			int correctAnswers = storedCount == null ? 0 : (int)storedCount;
 			if (answeredCorrectly) {
 				correctAnswers++;
 			}
@@ -563,9 +560,9 @@ public class QuestionsManager : MonoBehaviour
 		// wise badge
 
 			if (!GameControl.control.Badges.ContainsKey ((int)BADGE.WISE)) {
-				object obj = MainController.Instance.badgesModel.getData ("correctQuestionsAnswered");
+				object storedCount = MainController.Instance.badgesModel.getData ("correctQuestionsAnswered");
 
-				int correctAnswers = obj == null ? 0 : (int)obj;
+				int correctAnswers = storedCount == null ? 0 : (int)storedCount;
 				if (answeredCorrectly) {
 					correctAnswers++;
 				}
@@ -579,9 +576,9 @@ public class QuestionsManager : MonoBehaviour
 
 		// banker badge
 		if (!GameControl.control.Badges.ContainsKey ((int)BADGE.BANKER)) {
-			object obj = MainController.Instance.badgesModel.getData ("BRIRITORQuestionsAnswered");
+			object storedCount = MainController.Instance.badgesModel.getData ("BRIRITORQuestionsAnswered");
 
-			int currentBRIRITORQuestionsAnswered = obj == null ? 0 : (int)obj;
+			int currentBRIRITORQuestionsAnswered = storedCount == null ? 0 : (int)storedCount;
 
 			// Only correct answers to questions whose text contains the marker count toward
 			// BANKER.
@@ -689,7 +686,7 @@ public class QuestionsManager : MonoBehaviour
 
 		// The score is 1 + 79·(correct/QUESTIONS_NUMBER)², rounded up. For 10 questions: 0 correct
 		// gives 1, 5 correct gives ceil(20.75) = 21, and 10 correct gives 80.
-		int playerScore = Mathf.CeilToInt (79 * Mathf.Pow (((float)correctAnswers / (float)QUESTIONS_NUMBER), 2) + 1);
+		int playerScore = Mathf.CeilToInt (79 * Mathf.Pow (((float)correctAnswers / QUESTIONS_NUMBER), 2) + 1);
 
 		MainController.Instance.questionView.ShowMileTransferAnimation (playerScore);
 
@@ -721,33 +718,33 @@ public class QuestionsManager : MonoBehaviour
 			EventsManager.TriggerAchievementUnlocked (BADGE.SAGE);
 		}
 
-		float result = (float)correctAnswers / (float)this.questionsList.Count * 100;
+		float accuracy = (float)correctAnswers / this.questionsList.Count * 100;
 
-		Debug.Log ("accuracy is " + result + " %");
+		Debug.Log ("accuracy is " + accuracy + " %");
 
 		DESTINATION destination = MainController.Instance.DestinationsModel.getEnum (this.currentCity);
 
-		// Stars are stored as a fraction from 0 to 1, and only a better result replaces the saved
-		// best for the city.
-		float stars = result / 100;
+		// The accuracy is stored as a fraction from 0 to 1, and only a better result replaces the
+		// saved best for the city.
+		float accuracyFraction = accuracy / 100;
 		if (GameControl.control.CitiesStat.ContainsKey (destination.ToString ())) {
 
 			float currentBest = (float)GameControl.control.CitiesStat [destination.ToString ()];
 
-			if (stars > currentBest) {
-				GameControl.control.CitiesStat [destination.ToString ()] = stars;	
-				Debug.Log ("updating accuracy value for " + destination.ToString () + " = " + stars);
+			if (accuracyFraction > currentBest) {
+				GameControl.control.CitiesStat [destination.ToString ()] = accuracyFraction;	
+				Debug.Log ("updating accuracy value for " + destination.ToString () + " = " + accuracyFraction);
 			}
 
 
 		} else {
 
-			GameControl.control.CitiesStat.Add (destination.ToString (), stars);	
-			Debug.Log ("adding accuracy value for " + destination.ToString () + " = " + stars);
+			GameControl.control.CitiesStat.Add (destination.ToString (), accuracyFraction);	
+			Debug.Log ("adding accuracy value for " + destination.ToString () + " = " + accuracyFraction);
 		}
 
 		if (!GameControl.control.Badges.ContainsKey ((int)BADGE.AMBITIOUS) || !GameControl.control.Badges.ContainsKey ((int)BADGE.OVERACHIEVER)) {
-			int totalScore = 0;
+			int totalStars = 0;
 			// This assumes the DESTINATION values are 0 up to the length of DESTINATIONS_ARRAY
 			// minus 1.
 			for (int i = 0; i < Destinations.DESTINATIONS_ARRAY.Length; i++) {
@@ -755,35 +752,35 @@ public class QuestionsManager : MonoBehaviour
 					float cityScore = (float)GameControl.control.CitiesStat [((DESTINATION)i).ToString ()];
 					int citystars = MainController.Instance.mapManager.getStarsNumber (cityScore);
 
-					totalScore += citystars;
+					totalStars += citystars;
 
 				}
 			}
 
-			Debug.Log ("stars: " + totalScore);
+			Debug.Log ("stars: " + totalStars);
 
 			// AMBITIOUS requires an average of 2 stars per destination, and OVERACHIEVER an
 			// average of 3.
-			if (totalScore >= Destinations.DESTINATIONS_ARRAY.Length * 2 && !GameControl.control.Badges.ContainsKey ((int)BADGE.AMBITIOUS)) {
+			if (totalStars >= Destinations.DESTINATIONS_ARRAY.Length * 2 && !GameControl.control.Badges.ContainsKey ((int)BADGE.AMBITIOUS)) {
 				EventsManager.TriggerAchievementUnlocked (BADGE.AMBITIOUS);
 			}
 
-			if (totalScore >= Destinations.DESTINATIONS_ARRAY.Length * 3 && !GameControl.control.Badges.ContainsKey ((int)BADGE.OVERACHIEVER)) {
+			if (totalStars >= Destinations.DESTINATIONS_ARRAY.Length * 3 && !GameControl.control.Badges.ContainsKey ((int)BADGE.OVERACHIEVER)) {
 				EventsManager.TriggerAchievementUnlocked (BADGE.OVERACHIEVER);
 			}
 		}
 
-		if (!GameControl.control.Badges.ContainsKey ((int)BADGE.PERFECTIONIST) && result == 100f) {
+		if (!GameControl.control.Badges.ContainsKey ((int)BADGE.PERFECTIONIST) && accuracy == 100f) {
 			EventsManager.TriggerAchievementUnlocked (BADGE.PERFECTIONIST);
 		}
 
-		if (!GameControl.control.Badges.ContainsKey ((int)BADGE.NO_HELP) && result == 100f && !this.usedHelp) {
+		if (!GameControl.control.Badges.ContainsKey ((int)BADGE.NO_HELP) && accuracy == 100f && !this.usedHelp) {
 			EventsManager.TriggerAchievementUnlocked (BADGE.NO_HELP);
 		}
 			
 
 		MainController.Instance.questionView.hideAllControllers ();
-		MainController.Instance.questionView.showAccuracyScreen (result, playerScore);
+		MainController.Instance.questionView.showAccuracyScreen (accuracy, playerScore);
 
 		GameControl.control.Save (true);
 	}

@@ -41,8 +41,7 @@ public class SlidersController : MonoBehaviour {
 		correctAnswer = jsonAnswers[0].AsFloat;
 		answers = new float[jsonAnswers.Count];
 		for (int i = 0; i < jsonAnswers.Count; i++) {
-			float current = jsonAnswers[i].AsFloat;
-			answers[i] = current;
+			answers[i] = jsonAnswers[i].AsFloat;
 		}
 		
 		// Ascending order makes the left end the minimum and the right end the maximum.
@@ -113,8 +112,7 @@ public class SlidersController : MonoBehaviour {
 
 			// A value of index/(steps − 1) lands on that step, e.g. index 2 of 4 steps gives
 			// 0.667.
-			var correctValue = 1f / (horizontalSlider.numberOfSteps - 1) * index;
-			horizontalSlider.value = correctValue;
+			horizontalSlider.value = 1f / (horizontalSlider.numberOfSteps - 1) * index;
 			onValueChange();
 		}
 		else {

@@ -46,7 +46,6 @@ public static class StringExtensions
 	}
 
 	public static string ReplaceSpecialChars( this string s, string replacement ) {
-		string returnValue = s;
 		s = Regex.Replace( s, @"[^\u0000-\u007F]", replacement );
 		return s;
 	}

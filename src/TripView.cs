@@ -30,7 +30,7 @@ public class TripView : View {
     bool animationActive;
     int animationTransferedCoins;
     float animationTimeCounter;
-    bool tickBool;
+    bool ticked;
     public bool gamePaused;
 
     public GameObject missionContainer;
@@ -83,7 +83,7 @@ public class TripView : View {
             HideTrainingStatus();
             showTutorial();
             hideAbortButton();
-            tickBool = false;
+            ticked = false;
         }
 		else {
 			hideTutorial();
@@ -284,7 +284,7 @@ public class TripView : View {
 
         }
         else {
-            string grayColor = "[000000]";
+            string blackColor = "[000000]";
             string redColor = "[FF0000]";
 
             int playerCoins = GameControl.control.PlayerCoins;
@@ -303,12 +303,12 @@ public class TripView : View {
                 if (tripCoins > 0) {
                     // Exploration hides the pending part unless the transfer is being animated.
                     if (StateController.explorationFlightMode && !animationActive)
-                        coinsLabel.text = grayColor + playerCoins + " " + TranslationManager.translate(key);
+                        coinsLabel.text = blackColor + playerCoins + " " + TranslationManager.translate(key);
                     else
-                        coinsLabel.text = redColor + tripCoins + " + " + grayColor + playerCoins + " " + TranslationManager.translate(key);
+                        coinsLabel.text = redColor + tripCoins + " + " + blackColor + playerCoins + " " + TranslationManager.translate(key);
                 }
                 else {
-                    coinsLabel.text = grayColor + playerCoins + " " + TranslationManager.translate(key);
+                    coinsLabel.text = blackColor + playerCoins + " " + TranslationManager.translate(key);
                 }
                 coinsPlusLabel.text = string.Empty;
                 NGUITools.SetActive(coinsPlusLabel.gameObject, false);
@@ -333,7 +333,7 @@ public class TripView : View {
     /// </summary>
     public void ShowCoinTransferAnimation() {
         if (!StateController.freeFlightMode) {
-            animationTimeStep = Mathf.Min(0.25f, 2.5f / (float)tripCoins);
+            animationTimeStep = Mathf.Min(0.25f, 2.5f / tripCoins);
             // Must be read before PlayerCoins is increased, so the label counts up from the old
             // total.
             animationTransferedCoins = GameControl.control.PlayerCoins;
@@ -345,7 +345,7 @@ public class TripView : View {
         }
         else {
             // Free flight gets a 1 s budget: 10 coins take 0.1 s each. Nothing is credited.
-            animationTimeStep = Mathf.Min(0.25f, 1f / (float)tripCoins);
+            animationTimeStep = Mathf.Min(0.25f, 1f / tripCoins);
             StartAnimation();
         }
     }
@@ -439,7 +439,7 @@ public class TripView : View {
 	/// </summary>
 	void onTutorialOkPressed(GameObject sender){
 
-        if (tickBool) {
+        if (ticked) {
             MainController.Instance.onTutorialOffPressed();
         }
         MainController.Instance.audioManager.playAudio(SOUNDS.BUTTON_PRESSED);
@@ -462,12 +462,12 @@ public class TripView : View {
 
     void onTickPressed(GameObject sender) {
         MainController.Instance.audioManager.playAudio(SOUNDS.BUTTON_PRESSED);
-        if (tickBool) {
-            tickBool = false;
+        if (ticked) {
+            ticked = false;
             NGUITools.SetActive(tick.gameObject, false);
         }
         else {
-            tickBool = true;
+            ticked = true;
             NGUITools.SetActive(tick.gameObject, true);
 
         }

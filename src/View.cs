@@ -100,11 +100,11 @@ public abstract class View : MonoBehaviour {
 
         if (amount != 0) {
             string sign = amount > 0 ? "+" : "-";
-            int actualCoins = c - amount;
-            if (actualCoins < 0)
-                actualCoins = 0;
+            int previousCoins = c - amount;
+            if (previousCoins < 0)
+                previousCoins = 0;
 
-            coinsLabel.text = "[000000]" + actualCoins + " [FF0000]" + sign + " " + Mathf.Abs(amount) + "[000000] " + TranslationManager.translate("COINS_LABEL");
+            coinsLabel.text = "[000000]" + previousCoins + " [FF0000]" + sign + " " + Mathf.Abs(amount) + "[000000] " + TranslationManager.translate("COINS_LABEL");
             // WaitForSeconds runs on scaled time, so this swap waits while timeScale is 0.
             StartCoroutine(showUpdatedCoinsLabel(c));
         }
